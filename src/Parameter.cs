@@ -69,7 +69,7 @@ namespace DASY
 
             // Name and UID are required. Every other element falls back to a default when it is
             // missing.
-            if (String.IsNullOrEmpty(name))
+            if (name == null)
             {
                 Global.Error("XML error", "Parameter name can not be empty.", true);
                 return null;

@@ -44,7 +44,7 @@ namespace DASY.Solver
                 return result;
             }
 
-            for (int j = 1; j <= this.Settings.MaxIterationsNumber; j++)
+            for (int j = 1; j <= Settings.MaxIterationsNumber; j++)
             {
                 result.Iterations = j;
 
@@ -116,7 +116,7 @@ namespace DASY.Solver
                         return result;
                     }
 
-                    if (s < this.Settings.SolutionTolerance)
+                    if (s < Settings.SolutionTolerance)
                     {
                         result.Message = "Step is too small, no likely improvement.";
                         return result;
@@ -175,13 +175,13 @@ namespace DASY.Solver
                 double diff = Math.Abs(gMin - g);
                 this.StoreParameterValues(diff);
 
-                if (diff < this.Settings.SolutionTolerance)
+                if (diff < Settings.SolutionTolerance)
                 {
                     return result;
                 }
             }
 
-            result.Message = string.Format("Maximum number of iterations ({0}) is reached.", this.Settings.MaxIterationsNumber);
+            result.Message = string.Format("Maximum number of iterations ({0}) is reached.", Settings.MaxIterationsNumber);
             return result;
         }
 
@@ -227,7 +227,7 @@ namespace DASY.Solver
 
             for (int i = 0; i < values.Length; i++)
             {
-                tempValues[i] += this.Settings.NumericalDifferentiationStep;
+                tempValues[i] += Settings.NumericalDifferentiationStep;
 
                 double tempG;
                 var error = this.ComputeFunction(tempValues, out tempG);
@@ -236,7 +236,7 @@ namespace DASY.Solver
                     return error;
                 }
 
-                gradG[i] = (tempG - g) / this.Settings.NumericalDifferentiationStep;
+                gradG[i] = (tempG - g) / Settings.NumericalDifferentiationStep;
                 // Restore this coordinate so each partial derivative perturbs only one variable.
                 tempValues[i] = values[i];
             }

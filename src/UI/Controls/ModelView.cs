@@ -208,7 +208,7 @@ namespace DASY.UI.Controls
             if (drgevent.Data.GetDataPresent(typeof (BlockDragDropData)))
             {
                 var blockData = (BlockDragDropData) drgevent.Data.GetData(typeof (BlockDragDropData));
-                if (blockData != null && blockData.Type == DragDropType.Block)
+                if (blockData != null && blockData.Type == DragDropType.BlockFromLibrary)
                 {
                     var block = (Block) Activator.CreateInstance((Type) blockData.Data);
                     model.Blocks.Add(block);
@@ -235,7 +235,7 @@ namespace DASY.UI.Controls
             if (drgevent.Data.GetDataPresent(typeof (BlockDragDropData)))
             {
                 var blockData = (BlockDragDropData) drgevent.Data.GetData(typeof (BlockDragDropData));
-                if (blockData != null && blockData.Type == DragDropType.Block)
+                if (blockData != null && blockData.Type == DragDropType.BlockFromLibrary)
                     drgevent.Effect = DragDropEffects.Copy;
             }
         }

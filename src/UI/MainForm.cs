@@ -1,0 +1,319 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+
+using DASY.Optimization;
+using DASY.Solver;
+using DASY.UI.Blocks;
+using DASY.UI.Controls;
+using DASY.UI.Parameters;
+
+namespace DASY.UI
+{
+    /// <summary>
+    /// Main window: the block library, one tab with a model view for each open model, and the log.
+    /// </summary>
+    internal partial class MainForm : Form
+    {
+        public MainForm()
+        {
+            InitializeComponent();
+
+            foreach (KeyValuePair<string, Type> standartBlock in Global.StandartBlocks)
+            {
+                this.blocksTreeView.Nodes.Add(new TreeNode(standartBlock.Key) { Tag = standartBlock.Value });
+            }
+
+            this.AddModelTab(new Model { Name = "Model" });
+        }
+
+        #region Properties
+
+        /// <summary>Model view of the selected tab, <c>null</c> when no model is open.</summary>
+        private ModelView ActiveModelView
+        {
+            get
+            {
+                TabPage tabPage = this.modelsTabControl.SelectedTab;
+                return tabPage == null ? null : (ModelView)tabPage.Controls[0];
+            }
+        }
+
+        /// <summary>Models of all open tabs.</summary>
+        private IEnumerable<Model> Models
+        {
+            get { return this.modelsTabControl.TabPages.Cast<TabPage>().Select(t => ((ModelView)t.Controls[0]).Model); }
+        }
+
+        #endregion
+
+        #region Public methods
+
+        public void AddLogEntry(string entry, Color color)
+        {
+            // Entries also come from the optimization thread.
+            if (this.InvokeRequired)
+            {
+                this.Invoke((MethodInvoker)(() => this.AddLogEntry(entry, color)));
+                return;
+            }
+
+            this.logRichTextBox.SelectionStart = this.logRichTextBox.TextLength;
+            this.logRichTextBox.SelectionLength = 0;
+            this.logRichTextBox.SelectionColor = color;
+            this.logRichTextBox.AppendText(entry + Environment.NewLine);
+            this.logRichTextBox.ScrollToCaret();
+        }
+
+        public Model GetActiveModel()
+        {
+            ModelView modelView = this.ActiveModelView;
+            return modelView == null ? null : modelView.Model;
+        }
+
+        public void RefreshActiveModel()
+        {
+            if (this.InvokeRequired)
+            {
+                this.Invoke((MethodInvoker)this.RefreshActiveModel);
+                return;
+            }
+
+            foreach (TabPage tabPage in this.modelsTabControl.TabPages)
+            {
+                tabPage.Text = ((ModelView)tabPage.Controls[0]).Model.ModifiedName;
+            }
+
+            Model model = this.GetActiveModel();
+            this.Text = model == null ? "DASY" : string.Format("DASY - {0}", model.ModifiedName);
+        }
+
+        /// <summary>
+        /// Selects the tab of a model with the same UID; otherwise shows the model in the tab of an
+        /// empty active model, or in a new tab.
+        /// </summary>
+        public void ShowModel(Model model)
+        {
+            TabPage tabPage = this.modelsTabControl.TabPages.Cast<TabPage>()
+                                  .FirstOrDefault(t => ((ModelView)t.Controls[0]).Model.UID == model.UID);
+            if (tabPage != null)
+            {
+                this.modelsTabControl.SelectedTab = tabPage;
+                return;
+            }
+
+            Model activeModel = this.GetActiveModel();
+            if (activeModel != null && activeModel.Empty)
+            {
+                tabPage = this.modelsTabControl.SelectedTab;
+                Control oldModelView = tabPage.Controls[0];
+                tabPage.Controls.Clear();
+                oldModelView.Dispose();
+                tabPage.Controls.Add(new ModelView(model) { Dock = DockStyle.Fill });
+                this.RefreshActiveModel();
+                return;
+            }
+
+            this.AddModelTab(model);
+        }
+
+        #endregion
+
+        #region Private methods
+
+        private void AddModelTab(Model model)
+        {
+            var tabPage = new TabPage(model.ModifiedName);
+            tabPage.Controls.Add(new ModelView(model) { Dock = DockStyle.Fill });
+            this.modelsTabControl.TabPages.Add(tabPage);
+            this.modelsTabControl.SelectedTab = tabPage;
+            this.RefreshActiveModel();
+        }
+
+        /// <summary>
+        /// Asks whether to save a model with unsaved changes. Returns <c>false</c> when the model
+        /// must stay open.
+        /// </summary>
+        private bool ConfirmClose(Model model)
+        {
+            if (!model.NeedToSave)
+            {
+                return true;
+            }
+
+            DialogResult answer = Global.YesNoCancelQuestion(
+                "Close model",
+                string.Format("Model \"{0}\" has been modified. Do you want to save it?", model.Name));
+            if (answer == DialogResult.Yes)
+            {
+                return model.Save();
+            }
+
+            return answer == DialogResult.No;
+        }
+
+        /// <summary>Closes the tabs of a model and of all its submodels.</summary>
+        private void CloseModelTabs(Model model)
+        {
+            foreach (Model submodel in model.Submodels)
+            {
+                this.CloseModelTabs(submodel);
+            }
+
+            foreach (TabPage tabPage in this.modelsTabControl.TabPages.Cast<TabPage>().ToList())
+            {
+                if (((ModelView)tabPage.Controls[0]).Model == model)
+                {
+                    this.modelsTabControl.TabPages.Remove(tabPage);
+                    tabPage.Dispose();
+                }
+            }
+        }
+
+        #endregion
+
+        #region Event handlers
+
+        private void blocksTreeView_ItemDrag(object sender, ItemDragEventArgs e)
+        {
+            var node = (TreeNode)e.Item;
+            if (node.Tag != null)
+            {
+                this.DoDragDrop(new BlockDragDropData(DragDropType.BlockFromLibrary, node.Tag), DragDropEffects.Copy);
+            }
+        }
+
+        private void checkToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Model model = this.GetActiveModel();
+            if (model != null && model.Check())
+            {
+                Global.Information("Model check", "Model is correct.");
+            }
+        }
+
+        private void closeToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Model model = this.GetActiveModel();
+            if (model != null && this.ConfirmClose(model))
+            {
+                this.CloseModelTabs(model);
+                this.RefreshActiveModel();
+            }
+        }
+
+        private void copyToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.ActiveModelView != null)
+            {
+                this.ActiveModelView.Copy();
+            }
+        }
+
+        private void deleteToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.ActiveModelView != null)
+            {
+                this.ActiveModelView.Delete();
+            }
+        }
+
+        private void exitToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.Close();
+        }
+
+        private void MainForm_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            Global.CloseLogFile();
+        }
+
+        private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            e.Cancel = !this.Models.All(this.ConfirmClose);
+        }
+
+        private void modelsTabControl_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            this.RefreshActiveModel();
+        }
+
+        private void newToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            string name = Global.GetUniqueName("Model", this.Models.Select(m => m.Name).ToList());
+            this.AddModelTab(new Model { Name = name });
+        }
+
+        private void openToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Model.LoadFromFile();
+        }
+
+        private void optimizeToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Model model = this.GetActiveModel();
+            if (model != null)
+            {
+                OptimizationAlgorithmBase.NewOptimization(model);
+            }
+        }
+
+        private void parametersValuesSetsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.GetActiveModel() == null)
+            {
+                return;
+            }
+
+            var dialog = new ParametersValuesSetsDialog();
+            dialog.ShowDialog();
+            dialog.Dispose();
+        }
+
+        private void pasteToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.ActiveModelView != null)
+            {
+                this.ActiveModelView.Paste();
+            }
+        }
+
+        private void saveAsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Model model = this.GetActiveModel();
+            if (model != null)
+            {
+                model.SaveAs();
+            }
+        }
+
+        private void saveToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Model model = this.GetActiveModel();
+            if (model != null)
+            {
+                model.Save();
+            }
+        }
+
+        private void settingsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            var dialog = new SettingsDialog();
+            dialog.ShowDialog();
+            dialog.Dispose();
+        }
+
+        private void solveToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Model model = this.GetActiveModel();
+            if (model != null)
+            {
+                SolverAlgorithmBase.NewSolution(model);
+            }
+        }
+
+        #endregion
+    }
+}

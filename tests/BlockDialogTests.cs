@@ -1,0 +1,97 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+
+using DASY.Blocks;
+using DASY.UI;
+using DASY.UI.Blocks;
+using DASY.UI.Controls;
+using Xunit;
+
+namespace DASY.Tests
+{
+    public class BlockDialogTests
+    {
+        [Fact]
+        public void ComponentRelationsBecomeParametersThatAreArrangedInTheDialog()
+        {
+            using (MainForm form = Ui.NewMainForm())
+            {
+                var block = (ComponentBlock)Ui.Drop(Ui.ActiveView(form), "Component", 100, 100);
+                Ui.Modal(block.Edit, dialog =>
+                {
+                    Ui.Get<TextBox>(dialog, "relationsTextBox").Text = "y = 2*x + 1";
+                    Ui.Call(dialog, "ParseRelations");
+                    ListView left = Ui.Get<ListView>(dialog, "leftParametersListView");
+                    Assert.Equal(new[] { "x", "y" }, left.Items.Cast<ListViewItem>().Select(i => i.Text));
+                    ListViewItem y = left.Items[1];
+                    left.Items.Remove(y);
+                    Ui.Get<ListView>(dialog, "rightParametersListView").Items.Add(y);
+                    y.SubItems[1].Text = "m";
+                    y.SubItems[2].Text = "Height";
+                    left.Items[0].Checked = false;
+                    Ui.Call(dialog, "okButton_Click", null, EventArgs.Empty);
+                });
+
+                Assert.Equal("x", block.LeftParameters.Single().Name);
+                Assert.Empty(block.LeftParametersToShow);
+                Parameter right = block.RightParameters.Single();
+                Assert.Equal(new[] { "y", "m", "Height" }, new[] { right.Name, right.Units, right.Description });
+                Assert.Equal(new[] { "y = 2*x + 1" }, block.Relations);
+                Assert.Single(block.BlocksExpressions);
+                Assert.True(form.GetActiveModel().Modified);
+            }
+        }
+
+        [Fact]
+        public void AWrongRelationOrADuplicateNameKeepsTheComponentDialogOpen()
+        {
+            using (MainForm form = Ui.NewMainForm())
+            {
+                ComponentBlock block = Ui.Component(Ui.ActiveView(form), 100, 100, "y = 2*x + 1", "y");
+                var boxes = Ui.Dialog<ComponentBlockDialog>(block.Edit, dialog =>
+                {
+                    ListViewItem y = Ui.Get<ListView>(dialog, "rightParametersListView").Items[0];
+                    var rename = new AfterFieldEditEventArgs(y, 0, MyListView.FieldType.TextBox, null, "y", "X");
+                    Ui.Call(dialog, "OnAfterFieldEdit", null, rename);
+                    Assert.True(rename.Cancel);
+
+                    Ui.Get<TextBox>(dialog, "relationsTextBox").Text = "y = 2*";
+                    Ui.Call(dialog, "okButton_Click", null, EventArgs.Empty);
+                    Assert.Equal(DialogResult.None, dialog.DialogResult);
+                    dialog.DialogResult = DialogResult.Cancel;
+                });
+                Assert.Equal(2, boxes.Count);
+                Assert.Equal("Duplicate parameter name", boxes[0]);
+                Assert.Equal(new[] { "y = 2*x + 1" }, block.Relations);
+            }
+        }
+
+        [Fact]
+        public void ASplitterTakesANewNumberOfOutputsAndDropsTheWiresOfRemovedOnes()
+        {
+            using (MainForm form = Ui.NewMainForm())
+            {
+                ModelView view = Ui.ActiveView(form);
+                var splitter = (SplitterBlock)Ui.Drop(view, "Splitter", 100, 100);
+                Action<int> outputs = n => Ui.Modal(splitter.Edit, dialog =>
+                {
+                    ((SplitterBlockDialog)dialog).NumberOfOutputs = n;
+                    dialog.DialogResult = DialogResult.OK;
+                });
+
+                outputs(3);
+                Assert.Equal(3, splitter.RightParameters.Count);
+                view.Refresh();
+                ComponentBlock block = Ui.Component(view, 300, 100, "z = u - 1", "z");
+                ModelViewTests.Wire(view, splitter, splitter.RightParameters[2], block.LeftParameters[0]);
+                Connection connection = view.Model.Connections.Single();
+
+                outputs(2);
+                Assert.Equal(2, splitter.RightParameters.Count);
+                Assert.Null(connection.BeginParameter);
+                Assert.Same(block.LeftParameters[0], connection.EndParameter);
+            }
+        }
+    }
+}

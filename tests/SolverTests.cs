@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
+
+using DASY.Blocks;
+using DASY.UI;
+using Xunit;
+
+namespace DASY.Tests
+{
+    public class SolverTests
+    {
+        [Fact]
+        public void SettingsAreCheckedSavedAndUsedByTheSolver()
+        {
+            int maxIterations = Settings.MaxIterationsNumber;
+            using (MainForm form = Ui.NewMainForm())
+            {
+                ComponentBlock block = Ui.Component(Ui.ActiveView(form), 100, 100, "y = 2*x + 1", "y");
+                block.LeftParameters[0].IsKnown = true;
+                block.LeftParameters[0].Value = 3;
+                ToolStripMenuItem settings = Ui.Get<ToolStripMenuItem>(form, "settingsToolStripMenuItem");
+                try
+                {
+                    var boxes = Ui.Dialog<SettingsDialog>(settings.PerformClick, dialog =>
+                    {
+                        Ui.Get<TextBox>(dialog, "maxIterTextBox").Text = "1";
+                        Ui.Get<TextBox>(dialog, "toleranceTextBox").Text = "abc";
+                        Ui.Call(dialog, "okButton_Click", null, EventArgs.Empty);
+                        Assert.Equal(DialogResult.None, dialog.DialogResult);
+                        Assert.Equal(maxIterations, Settings.MaxIterationsNumber);
+                        Ui.Get<TextBox>(dialog, "toleranceTextBox").Text = "1e-12";
+                        Ui.Call(dialog, "okButton_Click", null, EventArgs.Empty);
+                    });
+                    Assert.Equal(new[] { "Wrong format" }, boxes);
+                    Assert.Equal(1, Settings.MaxIterationsNumber);
+                    Assert.Equal("1", XDocument.Load("Settings.xml").Descendants("MaxIterationsNumber").Single().Value);
+
+                    var answers = Ui.Answer(DialogResult.No, () => Ui.Get<ToolStripMenuItem>(form, "solveToolStripMenuItem").PerformClick());
+                    Assert.Contains("Solver message: Maximum number of iterations (1) is reached.", answers.Last());
+                }
+                finally
+                {
+                    Settings.MaxIterationsNumber = maxIterations;
+                    Settings.Save();
+                }
+            }
+        }
+    }
+}
