@@ -93,5 +93,55 @@ namespace DASY.Tests
                 Assert.Same(block.LeftParameters[0], connection.EndParameter);
             }
         }
+    
+        [Fact]
+        public void InputAndOutputParametersAreAddedRenamedCheckedAndDeleted()
+        {
+            using (MainForm form = Ui.NewMainForm())
+            {
+                var input = (InputParametersBlock)Ui.Drop(Ui.ActiveView(form), "Input Parameters", 100, 100);
+                var boxes = Ui.Dialog<InputParametersBlockDialog>(input.Edit, dialog =>
+                {
+                    ListView list = Ui.Get<ListView>(dialog, "parametersListView");
+                    Ui.Call(dialog, "addToolStripMenuItem_Click", null, EventArgs.Empty);
+                    Ui.Call(dialog, "addToolStripMenuItem_Click", null, EventArgs.Empty);
+                    Assert.Equal(new[] { "p1", "p2" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+                    foreach (string name in new[] { "p1", "2p", "speed" })
+                    {
+                        var rename = new AfterFieldEditEventArgs(list.Items[1], 0, MyListView.FieldType.TextBox, null, "p2", name);
+                        Ui.Call(dialog, "parametersListView_AfterFieldEdit", null, rename);
+                        Assert.Equal(name != "speed", rename.Cancel);
+                    }
+                    list.Items[1].Text = "speed";
+                    list.Items[1].SubItems[1].Text = "m/s";
+                    Ui.Call(dialog, "okButton_Click", null, EventArgs.Empty);
+                });
+                Assert.Equal(new[] { "Duplicate parameter name", "Wrong parameter name" }, boxes);
+                Assert.Equal(new[] { "p1", "speed" }, input.RightParameters.Select(p => p.Name));
+                Assert.Equal("m/s", input.RightParameters[1].Units);
+
+                Parameter p1 = input.RightParameters[0];
+                Ui.Dialog<InputParametersBlockDialog>(input.Edit, dialog =>
+                {
+                    ListView list = Ui.Get<ListView>(dialog, "parametersListView");
+                    list.Items[1].Selected = true;
+                    Ui.Get<ContextMenuStrip>(dialog, "contextMenuStrip").Items[1].PerformClick();
+                    Ui.Call(dialog, "okButton_Click", null, EventArgs.Empty);
+                });
+                Assert.Same(p1, input.RightParameters.Single());
+
+                var output = (OutputParametersBlock)Ui.Drop(Ui.ActiveView(form), "Output Parameters", 300, 100);
+                Ui.Dialog<OutputParametersBlockDialog>(output.Edit, dialog =>
+                {
+                    ListView list = Ui.Get<ListView>(dialog, "parametersListView");
+                    Ui.Call(dialog, "addToolStripMenuItem_Click", null, EventArgs.Empty);
+                    Ui.Call(dialog, "addToolStripMenuItem_Click", null, EventArgs.Empty);
+                    list.Items[0].Selected = true;
+                    Ui.Get<ContextMenuStrip>(dialog, "contextMenuStrip").Items[1].PerformClick();
+                    Ui.Call(dialog, "okButton_Click", null, EventArgs.Empty);
+                });
+                Assert.Equal("p2", output.LeftParameters.Single().Name);
+            }
+        }
     }
 }

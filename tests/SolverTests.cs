@@ -13,6 +13,33 @@ namespace DASY.Tests
     public class SolverTests
     {
         [Fact]
+        public void SolveKeepsTheValuesBeforeSolutionAndFindsTheUnknowns()
+        {
+            using (MainForm form = Ui.NewMainForm())
+            {
+                ComponentBlock block = Ui.Component(Ui.ActiveView(form), 100, 100, "y = 2*x + 1", "y");
+                Parameter x = block.LeftParameters[0], y = block.RightParameters[0];
+                x.IsKnown = true;
+                x.Value = 3;
+                y.Value = 1;
+
+                var questions = new System.Collections.Generic.List<string>();
+                Ui.Modal(Ui.Get<ToolStripMenuItem>(form, "solveToolStripMenuItem").PerformClick, box =>
+                {
+                    questions.Add(box.Text);
+                    box.DialogResult = box.Text == "Save parameter values" ? DialogResult.Yes : DialogResult.No;
+                });
+
+                Assert.Equal(new[] { "Save parameter values", "Solution is done" }, questions);
+                Assert.Equal(7, y.Value, 3);
+                ParametersValuesSet set = form.GetActiveModel().ParameterSets.Single();
+                Assert.StartsWith("Before solution ", set.Name);
+                Assert.Equal(1, set.Parameters[y.UID]);
+                Assert.Equal(3, set.Parameters[x.UID]);
+            }
+        }
+
+        [Fact]
         public void SettingsAreCheckedSavedAndUsedByTheSolver()
         {
             int maxIterations = Settings.MaxIterationsNumber;

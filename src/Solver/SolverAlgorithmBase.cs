@@ -92,7 +92,7 @@ namespace DASY.Solver
 
                 var msg = $"Do you want to save current parameter values to parameters values set \"{originalName}\"?";
                 var answer = Global.YesNoCancelQuestion("Save parameter values", msg);
-                if (answer == DialogResult.OK)
+                if (answer == DialogResult.Yes)
                 {
                     model.ParameterSets.Add(new ParametersValuesSet(originalName, model.GetAllParameters()));
                     model.Modified = true;

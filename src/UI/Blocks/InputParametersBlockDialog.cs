@@ -99,6 +99,7 @@ namespace DASY.UI.Blocks
             deleteToolStripMenuItem.Name = "deleteToolStripMenuItem";
             deleteToolStripMenuItem.Size = new System.Drawing.Size(152, 22);
             deleteToolStripMenuItem.Text = "Delete";
+            deleteToolStripMenuItem.Click += new EventHandler(deleteToolStripMenuItem_Click);
             // 
             // parametersListView
             // 
@@ -205,6 +206,14 @@ namespace DASY.UI.Blocks
         private void addToolStripMenuItem_Click(object sender, EventArgs e)
         {
             parametersListView.Items.Add(new ListViewItem(new string[] { GetNewParameterName(), string.Empty, string.Empty }));
+        }
+
+        private void deleteToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            foreach (ListViewItem item in parametersListView.SelectedItems.Cast<ListViewItem>().ToList())
+            {
+                parametersListView.Items.Remove(item);
+            }
         }
 
         private void InputParametersBlockDialog_Resize(object sender, EventArgs e)

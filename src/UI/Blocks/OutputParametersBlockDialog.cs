@@ -97,6 +97,18 @@ namespace DASY.UI.Blocks
 			this.parametersListView.Items.Add(new ListViewItem(new string[] { GetNewParameterName(), String.Empty, String.Empty}));
 		}
 
+		/// <summary>Delete the selected items from the list view.</summary>
+		/// <param name="sender">Context menu item</param>
+		/// <param name="e">Event data</param>
+		private void deleteToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			// Rows removed here are dropped from the block by OK.
+			foreach (var lvi in this.parametersListView.SelectedItems.Cast<ListViewItem>().ToList())
+			{
+				this.parametersListView.Items.Remove(lvi);
+			}
+		}
+
 		/// <summary>Save all changes and close this window.</summary>
 		/// <param name="sender">OK button</param>
 		/// <param name="e">Event data</param>

@@ -156,7 +156,7 @@ namespace DASY.UI.Optimization
       if( e.Column == 1 )
       {
         OptimizationObjective oo = (OptimizationObjective)e.Item.Tag;
-        oo.MinMax = e.NewValue.Equals( "Min" ) ? -1 : 1;
+        oo.MinMax = e.NewValue.Equals( "Min" ) ? 1 : -1;
       }
     }
 
