@@ -26,6 +26,8 @@ namespace DASY.Tests
                 Ui.Drop(view, "Splitter", 200, 250);
                 a.LeftParameters[0].Value = 3;
                 a.LeftParameters[0].IsKnown = true;
+                a.LeftParameters[0].HasLimits = true;
+                a.LeftParameters[0].MaxValue = 10;
                 view.Model.ParameterSets.Add(new ParametersValuesSet("set", view.Model.GetAllParameters()));
 
                 Ui.Modal(() => Ui.Call(form, "saveAsToolStripMenuItem_Click", null, EventArgs.Empty), Ui.FileDialog(file));

@@ -52,6 +52,13 @@ namespace DASY.UI
             this.blocksTreeView = new DASY.UI.Controls.MyTreeView();
             this.modelSplitContainer = new System.Windows.Forms.SplitContainer();
             this.modelsTabControl = new System.Windows.Forms.TabControl();
+            this.bottomSplitContainer = new System.Windows.Forms.SplitContainer();
+            this.parametersListView = new DASY.UI.Controls.MyListView();
+            this.nameColumnHeader = new System.Windows.Forms.ColumnHeader();
+            this.blockColumnHeader = new System.Windows.Forms.ColumnHeader();
+            this.valueColumnHeader = new System.Windows.Forms.ColumnHeader();
+            this.unitsColumnHeader = new System.Windows.Forms.ColumnHeader();
+            this.limitsColumnHeader = new System.Windows.Forms.ColumnHeader();
             this.logRichTextBox = new System.Windows.Forms.RichTextBox();
             this.menuStrip.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.mainSplitContainer)).BeginInit();
@@ -62,6 +69,10 @@ namespace DASY.UI
             this.modelSplitContainer.Panel1.SuspendLayout();
             this.modelSplitContainer.Panel2.SuspendLayout();
             this.modelSplitContainer.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.bottomSplitContainer)).BeginInit();
+            this.bottomSplitContainer.Panel1.SuspendLayout();
+            this.bottomSplitContainer.Panel2.SuspendLayout();
+            this.bottomSplitContainer.SuspendLayout();
             this.SuspendLayout();
             // 
             // menuStrip
@@ -247,9 +258,9 @@ namespace DASY.UI
             // 
             // modelSplitContainer.Panel2
             // 
-            this.modelSplitContainer.Panel2.Controls.Add(this.logRichTextBox);
+            this.modelSplitContainer.Panel2.Controls.Add(this.bottomSplitContainer);
             this.modelSplitContainer.Size = new System.Drawing.Size(800, 637);
-            this.modelSplitContainer.SplitterDistance = 480;
+            this.modelSplitContainer.SplitterDistance = 430;
             this.modelSplitContainer.TabIndex = 0;
             // 
             // modelsTabControl
@@ -262,6 +273,73 @@ namespace DASY.UI
             this.modelsTabControl.TabIndex = 0;
             this.modelsTabControl.SelectedIndexChanged += new System.EventHandler(this.modelsTabControl_SelectedIndexChanged);
             // 
+            // bottomSplitContainer
+            // 
+            this.bottomSplitContainer.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.bottomSplitContainer.Location = new System.Drawing.Point(0, 0);
+            this.bottomSplitContainer.Name = "bottomSplitContainer";
+            // 
+            // bottomSplitContainer.Panel1
+            // 
+            this.bottomSplitContainer.Panel1.Controls.Add(this.parametersListView);
+            // 
+            // bottomSplitContainer.Panel2
+            // 
+            this.bottomSplitContainer.Panel2.Controls.Add(this.logRichTextBox);
+            this.bottomSplitContainer.Size = new System.Drawing.Size(800, 203);
+            this.bottomSplitContainer.SplitterDistance = 420;
+            this.bottomSplitContainer.TabIndex = 0;
+            // 
+            // parametersListView
+            // 
+            this.parametersListView.CheckBoxes = true;
+            this.parametersListView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
+            this.nameColumnHeader,
+            this.blockColumnHeader,
+            this.valueColumnHeader,
+            this.unitsColumnHeader,
+            this.limitsColumnHeader});
+            this.parametersListView.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.parametersListView.EditInPlace = true;
+            this.parametersListView.FullRowSelect = true;
+            this.parametersListView.HideSelection = false;
+            this.parametersListView.Location = new System.Drawing.Point(0, 0);
+            this.parametersListView.MultiSelect = false;
+            this.parametersListView.Name = "parametersListView";
+            this.parametersListView.Size = new System.Drawing.Size(420, 203);
+            this.parametersListView.SortByColumn = 0;
+            this.parametersListView.Sorted = true;
+            this.parametersListView.TabIndex = 0;
+            this.parametersListView.UseCompatibleStateImageBehavior = false;
+            this.parametersListView.View = System.Windows.Forms.View.Details;
+            this.parametersListView.AfterFieldEdit += new DASY.UI.Controls.MyListView.AfterFieldEditEventHandler(this.parametersListView_AfterFieldEdit);
+            this.parametersListView.BeforeFieldEdit += new DASY.UI.Controls.MyListView.BeforeFieldEditEventHandler(this.parametersListView_BeforeFieldEdit);
+            this.parametersListView.ItemChecked += new System.Windows.Forms.ItemCheckedEventHandler(this.parametersListView_ItemChecked);
+            // 
+            // nameColumnHeader
+            // 
+            this.nameColumnHeader.Text = "Name";
+            // 
+            // blockColumnHeader
+            // 
+            this.blockColumnHeader.Text = "Block";
+            this.blockColumnHeader.Width = 100;
+            // 
+            // valueColumnHeader
+            // 
+            this.valueColumnHeader.Text = "Value";
+            this.valueColumnHeader.Width = 80;
+            // 
+            // unitsColumnHeader
+            // 
+            this.unitsColumnHeader.Text = "Units";
+            this.unitsColumnHeader.Width = 50;
+            // 
+            // limitsColumnHeader
+            // 
+            this.limitsColumnHeader.Text = "Limits";
+            this.limitsColumnHeader.Width = 100;
+            // 
             // logRichTextBox
             // 
             this.logRichTextBox.BackColor = System.Drawing.SystemColors.Window;
@@ -269,7 +347,7 @@ namespace DASY.UI
             this.logRichTextBox.Location = new System.Drawing.Point(0, 0);
             this.logRichTextBox.Name = "logRichTextBox";
             this.logRichTextBox.ReadOnly = true;
-            this.logRichTextBox.Size = new System.Drawing.Size(800, 153);
+            this.logRichTextBox.Size = new System.Drawing.Size(376, 203);
             this.logRichTextBox.TabIndex = 0;
             this.logRichTextBox.Text = "";
             this.logRichTextBox.WordWrap = false;
@@ -284,6 +362,7 @@ namespace DASY.UI
             this.Name = "MainForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "DASY";
+            this.Activated += new System.EventHandler(this.MainForm_Activated);
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.MainForm_FormClosed);
             this.menuStrip.ResumeLayout(false);
@@ -296,6 +375,10 @@ namespace DASY.UI
             this.modelSplitContainer.Panel2.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.modelSplitContainer)).EndInit();
             this.modelSplitContainer.ResumeLayout(false);
+            this.bottomSplitContainer.Panel1.ResumeLayout(false);
+            this.bottomSplitContainer.Panel2.ResumeLayout(false);
+            ((System.ComponentModel.ISupportInitialize)(this.bottomSplitContainer)).EndInit();
+            this.bottomSplitContainer.ResumeLayout(false);
             this.ResumeLayout(false);
             this.PerformLayout();
 
@@ -327,6 +410,13 @@ namespace DASY.UI
         private DASY.UI.Controls.MyTreeView blocksTreeView;
         private System.Windows.Forms.SplitContainer modelSplitContainer;
         private System.Windows.Forms.TabControl modelsTabControl;
+        private System.Windows.Forms.SplitContainer bottomSplitContainer;
+        private DASY.UI.Controls.MyListView parametersListView;
+        private System.Windows.Forms.ColumnHeader nameColumnHeader;
+        private System.Windows.Forms.ColumnHeader blockColumnHeader;
+        private System.Windows.Forms.ColumnHeader valueColumnHeader;
+        private System.Windows.Forms.ColumnHeader unitsColumnHeader;
+        private System.Windows.Forms.ColumnHeader limitsColumnHeader;
         private System.Windows.Forms.RichTextBox logRichTextBox;
     }
 }

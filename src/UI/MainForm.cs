@@ -13,10 +13,14 @@ using DASY.UI.Parameters;
 namespace DASY.UI
 {
     /// <summary>
-    /// Main window: the block library, one tab with a model view for each open model, and the log.
+    /// Main window: the block library, one tab with a model view for each open model, the
+    /// parameters of the active model, and the log.
     /// </summary>
     internal partial class MainForm : Form
     {
+        /// <summary>Set while the parameter list is rebuilt, so that its check boxes change no parameter.</summary>
+        private bool updatingParametersList;
+
         public MainForm()
         {
             InitializeComponent();
@@ -73,6 +77,13 @@ namespace DASY.UI
             return modelView == null ? null : modelView.Model;
         }
 
+        /// <summary>Shows the changes of the active model: its view and its parameter list.</summary>
+        public override void Refresh()
+        {
+            this.UpdateParametersList();
+            base.Refresh();
+        }
+
         public void RefreshActiveModel()
         {
             if (this.InvokeRequired)
@@ -88,6 +99,7 @@ namespace DASY.UI
 
             Model model = this.GetActiveModel();
             this.Text = model == null ? "DASY" : string.Format("DASY - {0}", model.ModifiedName);
+            this.UpdateParametersList();
         }
 
         /// <summary>
@@ -172,6 +184,31 @@ namespace DASY.UI
             }
         }
 
+        /// <summary>Lists the parameters of the active model with their current values.</summary>
+        private void UpdateParametersList()
+        {
+            this.updatingParametersList = true;
+            this.parametersListView.Items.Clear();
+            Model model = this.GetActiveModel();
+            if (model != null)
+            {
+                foreach (Parameter parameter in model.GetAllParameters())
+                {
+                    string limits = parameter.HasLimits
+                                        ? string.Format("[{0}; {1}]", Global.FormatNumber(parameter.MinValue), Global.FormatNumber(parameter.MaxValue))
+                                        : string.Empty;
+                    var item = new ListViewItem(new[] { parameter.Name, parameter.GetPath(), Global.FormatNumber(parameter.Value), parameter.Units, limits })
+                    {
+                        Tag = parameter,
+                        Checked = parameter.IsKnown
+                    };
+                    this.parametersListView.Items.Add(item);
+                }
+            }
+
+            this.updatingParametersList = false;
+        }
+
         #endregion
 
         #region Event handlers
@@ -192,6 +229,8 @@ namespace DASY.UI
             {
                 Global.Information("Model check", "Model is correct.");
             }
+
+            this.UpdateParametersList();
         }
 
         private void closeToolStripMenuItem_Click(object sender, EventArgs e)
@@ -223,6 +262,11 @@ namespace DASY.UI
         private void exitToolStripMenuItem_Click(object sender, EventArgs e)
         {
             this.Close();
+        }
+
+        private void MainForm_Activated(object sender, EventArgs e)
+        {
+            this.UpdateParametersList();
         }
 
         private void MainForm_FormClosed(object sender, FormClosedEventArgs e)
@@ -270,6 +314,62 @@ namespace DASY.UI
             var dialog = new ParametersValuesSetsDialog();
             dialog.ShowDialog();
             dialog.Dispose();
+            this.UpdateParametersList();
+        }
+
+        private void parametersListView_AfterFieldEdit(object sender, AfterFieldEditEventArgs e)
+        {
+            double value;
+            if (!double.TryParse(e.NewValue, out value))
+            {
+                Global.Error("Wrong format", "Parameter value must be a number.", false);
+                e.Cancel = true;
+                return;
+            }
+
+            ((Parameter)e.Item.Tag).Value = value;
+            e.NewValue = Global.FormatNumber(value);
+            this.GetActiveModel().Modified = true;
+        }
+
+        /// <summary>The Value cell is edited in place; the Limits cell opens the limits dialog.</summary>
+        private void parametersListView_BeforeFieldEdit(object sender, BeforeFieldEditEventArgs e)
+        {
+            e.FieldType = e.Column == 2 ? MyListView.FieldType.TextBox : MyListView.FieldType.None;
+            if (e.Column != 4)
+            {
+                return;
+            }
+
+            var parameter = (Parameter)e.Item.Tag;
+            var dialog = new SetParameterLimitsDialog
+                         {
+                             HasLimits = parameter.HasLimits,
+                             MinValue = parameter.MinValue,
+                             MaxValue = parameter.MaxValue,
+                             Value = parameter.Value
+                         };
+            if (dialog.ShowDialog() == DialogResult.OK)
+            {
+                parameter.HasLimits = dialog.HasLimits;
+                parameter.MinValue = dialog.MinValue;
+                parameter.MaxValue = dialog.MaxValue;
+                this.GetActiveModel().Modified = true;
+                this.UpdateParametersList();
+            }
+
+            dialog.Dispose();
+        }
+
+        private void parametersListView_ItemChecked(object sender, ItemCheckedEventArgs e)
+        {
+            if (this.updatingParametersList)
+            {
+                return;
+            }
+
+            ((Parameter)e.Item.Tag).IsKnown = e.Item.Checked;
+            this.GetActiveModel().Modified = true;
         }
 
         private void pasteToolStripMenuItem_Click(object sender, EventArgs e)
@@ -311,6 +411,7 @@ namespace DASY.UI
             if (model != null)
             {
                 SolverAlgorithmBase.NewSolution(model);
+                this.UpdateParametersList();
             }
         }
 

@@ -42,6 +42,7 @@ namespace DASY.UI.Controls
         private IButtonControl acceptButton;
         private IButtonControl cancelButton;
         private bool cancelFieldEdit;
+        private bool doubleClicking;
         private Control editInPlaceControl;
         private ListViewItem editInPlaceItem;
         private int sortByColumn;
@@ -121,6 +122,36 @@ namespace DASY.UI.Controls
             base.InitLayout();
             // Applies the Explorer visual style to the native list.
             SetWindowTheme(this.Handle, "explorer", null);
+        }
+
+        /// <summary>
+        /// Mono's list toggles the check box of a double-clicked item without the
+        /// WM_LBUTTONDBLCLK message that WndProc holds back, so a check change from a second
+        /// press until the button is released is undone.
+        /// </summary>
+        protected override void OnItemChecked(ItemCheckedEventArgs e)
+        {
+            if (this.doubleClicking)
+            {
+                this.doubleClicking = false;
+                e.Item.Checked = !e.Item.Checked;
+                this.doubleClicking = true;
+                return;
+            }
+
+            base.OnItemChecked(e);
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            this.doubleClicking = e.Clicks > 1;
+            base.OnMouseDown(e);
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            this.doubleClicking = false;
+            base.OnMouseUp(e);
         }
 
         protected override void WndProc(ref Message m)
