@@ -7,12 +7,83 @@ using DASY.Optimization;
 using DASY.UI;
 using DASY.UI.Controls;
 using DASY.UI.Optimization;
+using DASY.UI.Parameters;
 using Xunit;
 
 namespace DASY.Tests
 {
     public class OptimizationTests
     {
+        [Fact]
+        public void AnOptimizationRunsToItsEndAndTheChosenSolutionIsWrittenIntoTheModel()
+        {
+            using (MainForm form = Ui.NewMainForm())
+            {
+                ComponentBlock block = Ui.Component(Ui.ActiveView(form), 100, 100, "y = 2*x + 1\nz = 10 - x", "y", "z");
+                Parameter x = block.LeftParameters[0], y = block.RightParameters[0];
+                x.Value = 4;
+                var windows = new System.Collections.Generic.List<string>();
+                double chosenY = double.NaN;
+                Ui.Modal(() =>
+                {
+                    Ui.Get<ToolStripMenuItem>(form, "optimizeToolStripMenuItem").PerformClick();
+                    DateTime end = DateTime.Now.AddMinutes(2);
+                    while (double.IsNaN(chosenY) && DateTime.Now < end)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(10);
+                    }
+                }, window =>
+                {
+                    windows.Add(window.GetType().Name == "MessageBoxForm" ? window.Text : window.GetType().Name);
+                    switch (window)
+                    {
+                        case OptimizationForm dialog:
+                            ListView parameters = Ui.Get<ListView>(dialog, "parametersListView");
+                            Func<string, ListViewItem> row = name => parameters.Items.Cast<ListViewItem>().Single(i => i.Text == name);
+                            Action<string> drop = name => Ui.Call(dialog, "optimizationObjectivesListView_DragDrop", null, new DragEventArgs(new DataObject(row(name)), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move));
+                            row("x").Checked = true;
+                            drop("y");
+                            drop("z");
+                            ListView options = Ui.Get<ListView>(dialog, "optionsListView");
+                            foreach ((int option, string value) in new[] { (2, "20"), (3, "10") })
+                            {
+                                Ui.Call(dialog, "parametersListView_AfterFieldEdit", null, new AfterFieldEditEventArgs(options.Items[option], 1, MyListView.FieldType.TextBox, null, "", value));
+                            }
+
+                            // A variable without limits is refused.
+                            Ui.Call(dialog, "startButton_Click", null, EventArgs.Empty);
+                            Assert.Equal(DialogResult.None, dialog.DialogResult);
+                            x.HasLimits = true;
+                            x.MaxValue = 10;
+                            Ui.Call(dialog, "startButton_Click", null, EventArgs.Empty);
+                            break;
+                        case XYPlotForm plot:
+                            Assert.Equal(new[] { "y", "z" }, plot.DataSets.Select(d => d.Name));
+                            Assert.Equal("z", plot.Chart.Series.Single().Name);
+                            double best = plot.DataSets[0].Points.Min();
+                            Ui.ClickPoint(plot, "z", plot.DataSets[0].Points.IndexOf(best));
+                            chosenY = best;
+                            break;
+                        case OptimizationObjectiveDialog objective:
+                            objective.DialogResult = DialogResult.Yes;
+                            break;
+                        case ProgressDialog progress:
+                            break;
+                        default:
+                            window.DialogResult = window.Text == "Select solution" ? DialogResult.Yes : DialogResult.OK;
+                            break;
+                    }
+                });
+
+                Assert.Equal(new[] { "OptimizationForm", "OptimizationObjectiveDialog", "OptimizationObjectiveDialog", "Optimization", "ProgressDialog", "XYPlotForm", "Select solution" }, windows);
+                Assert.Equal(chosenY, y.Value);
+                Assert.Equal((chosenY - 1) / 2, x.Value, 3);
+                Assert.InRange(x.Value, 0, 10);
+                Assert.Contains("Optimization is finished", Ui.Get<RichTextBox>(form, "logRichTextBox").Text);
+            }
+        }
+
         [Fact]
         public void AnObjectiveSetToMinInItsCellIsMinimizedAndMaxIsMaximized()
         {

@@ -13,7 +13,7 @@ namespace DASY.Tests
     public class SolverTests
     {
         [Fact]
-        public void SolveKeepsTheValuesBeforeSolutionAndFindsTheUnknowns()
+        public void SolveKeepsTheValuesBeforeSolutionFindsTheUnknownsAndPlotsTheConvergence()
         {
             using (MainForm form = Ui.NewMainForm())
             {
@@ -27,7 +27,7 @@ namespace DASY.Tests
                 Ui.Modal(Ui.Get<ToolStripMenuItem>(form, "solveToolStripMenuItem").PerformClick, box =>
                 {
                     questions.Add(box.Text);
-                    box.DialogResult = box.Text == "Save parameter values" ? DialogResult.Yes : DialogResult.No;
+                    box.DialogResult = DialogResult.Yes;
                 });
 
                 Assert.Equal(new[] { "Save parameter values", "Solution is done" }, questions);
@@ -36,6 +36,19 @@ namespace DASY.Tests
                 Assert.StartsWith("Before solution ", set.Name);
                 Assert.Equal(1, set.Parameters[y.UID]);
                 Assert.Equal(3, set.Parameters[x.UID]);
+
+                using (XYPlotForm plot = Application.OpenForms.OfType<XYPlotForm>().Single())
+                {
+                    Assert.Equal(new[] { "Iteration", "Error", "y" }, plot.DataSets.Select(d => d.Name));
+                    Ui.Get<ListView>(plot, "yListView").Items[2].Checked = true;
+                    Assert.Equal(new[] { "Error", "y" }, plot.Chart.Series.Select(s => s.Name));
+                    Assert.All(plot.Chart.Series, s => Assert.Equal(plot.DataSets[0].Points.Count, s.Points.Count));
+
+                    int clicked = -1;
+                    plot.DataPointMouseClick += (sender, args) => clicked = args.Index;
+                    Ui.ClickPoint(plot, "y", 1);
+                    Assert.Equal(1, clicked);
+                }
             }
         }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
 
 using DASY.Blocks;
 using DASY.UI;
@@ -79,6 +80,25 @@ namespace DASY.Tests
             Mouse(view, "OnMouseDown", from.X, from.Y);
             Mouse(view, "OnMouseMove", to.X, to.Y);
             Mouse(view, "OnMouseUp", to.X, to.Y);
+        }
+
+        /// <summary>Clicks the drawn point of a plot's data set with the given index, found by hit testing the chart.</summary>
+        public static void ClickPoint(XYPlotForm plot, string dataSet, int index)
+        {
+            Chart chart = plot.Chart;
+            for (int x = 0; x < chart.ClientSize.Width; x++)
+            {
+                for (int y = 0; y < chart.ClientSize.Height; y++)
+                {
+                    if (chart.HitTest(x, y, ChartElementType.DataPoint).Object is DataPoint point &&
+                        Get<int>(point.Tag, "Index") == index && Get<XYPlotForm.DataSet>(point.Tag, "DataSet").Name == dataSet)
+                    {
+                        Call(plot, "chart_MouseClick", chart, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+                        return;
+                    }
+                }
+            }
+            throw new InvalidOperationException("The point is not drawn.");
         }
 
         public static T Get<T>(object target, string name)
