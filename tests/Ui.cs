@@ -107,19 +107,6 @@ namespace DASY.Tests
             return (T)(member is FieldInfo field ? field.GetValue(target) : ((PropertyInfo)member).GetValue(target));
         }
 
-        public static void Set(object target, string name, object value)
-        {
-            MemberInfo member = Find(target, name);
-            if (member is FieldInfo field)
-            {
-                field.SetValue(target, value);
-            }
-            else
-            {
-                ((PropertyInfo)member).SetValue(target, value);
-            }
-        }
-
         public static object Call(object target, string name, params object[] args)
         {
             Type type = target as Type ?? target.GetType();

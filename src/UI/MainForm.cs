@@ -41,14 +41,14 @@ namespace DASY.UI
             get
             {
                 TabPage tabPage = this.modelsTabControl.SelectedTab;
-                return tabPage == null ? null : (ModelView)tabPage.Controls[0];
+                return tabPage == null ? null : ViewOf(tabPage);
             }
         }
 
         /// <summary>Models of all open tabs.</summary>
         private IEnumerable<Model> Models
         {
-            get { return this.modelsTabControl.TabPages.Cast<TabPage>().Select(t => ((ModelView)t.Controls[0]).Model); }
+            get { return this.modelsTabControl.TabPages.Cast<TabPage>().Select(t => ViewOf(t).Model); }
         }
 
         #endregion
@@ -94,7 +94,7 @@ namespace DASY.UI
 
             foreach (TabPage tabPage in this.modelsTabControl.TabPages)
             {
-                tabPage.Text = ((ModelView)tabPage.Controls[0]).Model.ModifiedName;
+                tabPage.Text = ViewOf(tabPage).Model.ModifiedName;
             }
 
             Model model = this.GetActiveModel();
@@ -109,7 +109,7 @@ namespace DASY.UI
         public void ShowModel(Model model)
         {
             TabPage tabPage = this.modelsTabControl.TabPages.Cast<TabPage>()
-                                  .FirstOrDefault(t => ((ModelView)t.Controls[0]).Model.UID == model.UID);
+                                  .FirstOrDefault(t => ViewOf(t).Model.UID == model.UID);
             if (tabPage != null)
             {
                 this.modelsTabControl.SelectedTab = tabPage;
@@ -120,7 +120,7 @@ namespace DASY.UI
             if (activeModel != null && activeModel.Empty)
             {
                 tabPage = this.modelsTabControl.SelectedTab;
-                Control oldModelView = tabPage.Controls[0];
+                ModelView oldModelView = ViewOf(tabPage);
                 tabPage.Controls.Clear();
                 oldModelView.Dispose();
                 tabPage.Controls.Add(new ModelView(model) { Dock = DockStyle.Fill });
@@ -134,6 +134,12 @@ namespace DASY.UI
         #endregion
 
         #region Private methods
+
+        /// <summary>The model view that a model tab holds.</summary>
+        private static ModelView ViewOf(TabPage tabPage)
+        {
+            return (ModelView)tabPage.Controls[0];
+        }
 
         private void AddModelTab(Model model)
         {
@@ -176,7 +182,7 @@ namespace DASY.UI
 
             foreach (TabPage tabPage in this.modelsTabControl.TabPages.Cast<TabPage>().ToList())
             {
-                if (((ModelView)tabPage.Controls[0]).Model == model)
+                if (ViewOf(tabPage).Model == model)
                 {
                     this.modelsTabControl.TabPages.Remove(tabPage);
                     tabPage.Dispose();
