@@ -116,24 +116,32 @@ namespace DASY.Tests
         }
 
         [Fact]
-        public void CopiedBlocksArePastedWithTheWiresBetweenThem()
+        public void CopiedBlocksArePastedTwiceAsIndependentWiredPairsThatReopenIntact()
         {
+            string file = Path.GetFullPath("pasted.DASYModel");
+            File.Delete(file);
             using (MainForm form = Ui.NewMainForm())
             {
                 ModelView view = Ui.ActiveView(form);
-                (ComponentBlock a, ComponentBlock b) = TwoWiredComponents(view);
+                TwoWiredComponents(view);
+                Ui.Modal(() => Ui.Call(form, "saveAsToolStripMenuItem_Click", null, EventArgs.Empty), Ui.FileDialog(file));
 
                 Ui.Drag(view, new Point(5, 5), new Point(400, 130));
-                Ui.Call(form, "copyToolStripMenuItem_Click", null, EventArgs.Empty);
-                Ui.Call(form, "pasteToolStripMenuItem_Click", null, EventArgs.Empty);
+                Ui.Get<ContextMenu>(view, "blocksMenu").MenuItems[3].PerformClick();
+                MenuItem paste = Ui.Get<ContextMenu>(view, "contextMenu").MenuItems[0];
+                paste.PerformClick();
+                Assert.True(view.Model.Modified);
+                paste.PerformClick();
+                Assert.Equal("y = 2*x + 1", ((ComponentBlock)view.Model.Blocks[4]).Relations.Single());
+                view.Model.Save();
 
-                Assert.Equal(4, view.Model.Blocks.Count);
-                Connection copy = view.Model.Connections[1];
-                var copies = view.Model.Blocks.Skip(2).Cast<ComponentBlock>().ToList();
-                Assert.Same(copies[0].RightParameters[0], copy.BeginParameter);
-                Assert.Same(copies[1].LeftParameters[0], copy.EndParameter);
-                Assert.NotEqual(a.UID, copies[0].UID);
-                Assert.Equal("y = 2*x + 1", copies[0].Relations.Single());
+                Ui.Call(form, "closeToolStripMenuItem_Click", null, EventArgs.Empty);
+                Ui.Modal(() => Ui.Call(form, "openToolStripMenuItem_Click", null, EventArgs.Empty), Ui.FileDialog(file));
+                Model opened = form.GetActiveModel();
+                Assert.Equal(6, opened.Blocks.Select(blk => blk.UID).Distinct().Count());
+                Assert.Equal(12, opened.GetAllParameters().Select(p => p.UID).Distinct().Count());
+                Assert.Equal(new[] { "0-1", "2-3", "4-5" }, opened.Connections.Select(c => opened.Blocks.IndexOf(c.BeginBlock) + "-" + opened.Blocks.IndexOf(c.EndBlock)));
+                Assert.All(opened.Connections, c => Assert.Same(c.EndBlock.LeftParameters[0], c.EndParameter));
             }
         }
 

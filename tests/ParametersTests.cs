@@ -101,12 +101,20 @@ namespace DASY.Tests
                 Parameter x = block.LeftParameters[0];
                 Model model = form.GetActiveModel();
                 ToolStripMenuItem sets = Ui.Get<ToolStripMenuItem>(form, "parametersValuesSetsToolStripMenuItem");
-                Action<Action<Form>> dialog = handler => Ui.Modal(sets.PerformClick, handler);
+                // Every change the dialog makes marks the model modified.
+                Action<Action<Form>> dialog = handler =>
+                {
+                    model.Modified = false;
+                    Ui.Modal(sets.PerformClick, handler);
+                    Assert.True(model.Modified);
+                };
 
                 x.Value = 3;
                 dialog(d =>
                 {
                     Ui.Call(d, "newToolStripMenuItem_Click", null, EventArgs.Empty);
+                    Assert.True(model.Modified);
+                    model.Modified = false;
                     ListViewItem item = Ui.Get<ListView>(d, "setsListView").Items[0];
                     var bad = new AfterFieldEditEventArgs(item, 0, MyListView.FieldType.TextBox, null, "set", "a-b");
                     Ui.Answer(DialogResult.OK, () => Ui.Call(d, "setsListView_AfterFieldEdit", null, bad));

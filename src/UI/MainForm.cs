@@ -249,22 +249,6 @@ namespace DASY.UI
             }
         }
 
-        private void copyToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            if (this.ActiveModelView != null)
-            {
-                this.ActiveModelView.Copy();
-            }
-        }
-
-        private void deleteToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            if (this.ActiveModelView != null)
-            {
-                this.ActiveModelView.Delete();
-            }
-        }
-
         private void exitToolStripMenuItem_Click(object sender, EventArgs e)
         {
             this.Close();
@@ -376,14 +360,6 @@ namespace DASY.UI
 
             ((Parameter)e.Item.Tag).IsKnown = e.Item.Checked;
             this.GetActiveModel().Modified = true;
-        }
-
-        private void pasteToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            if (this.ActiveModelView != null)
-            {
-                this.ActiveModelView.Paste();
-            }
         }
 
         private void saveAsToolStripMenuItem_Click(object sender, EventArgs e)

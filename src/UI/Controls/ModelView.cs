@@ -73,24 +73,30 @@ namespace DASY.UI.Controls
 
         public void Copy()
         {
-            // Copies keep the same order as selectedBlocks. This lets a connection copy find its
+            if (selectedBlocks.Count == 0)
+                return;
+            CopyBlocks(selectedBlocks, selectedConnections).CopyToClipboard();
+        }
+
+        /// <summary>Copies blocks, with new UIDs, and the connections between them.</summary>
+        private static ClipboardData CopyBlocks(List<Block> blocks, IEnumerable<Connection> connections)
+        {
+            // Copies keep the same order as blocks. This lets a connection copy find its
             // endpoints by index: block i's parameter j maps to copy i's parameter j.
-            var blocksCopies = (from b in selectedBlocks
+            var blocksCopies = (from b in blocks
                                 select b.Copy()).ToList();
             var connectionsCopies = new List<Connection>();
-            if (blocksCopies.Count == 0)
-                return;
-            foreach (var connection in selectedConnections)
+            foreach (var connection in connections)
             {
                 var connectionCopy = new Connection();
                 // An endpoint whose block or parameter is not in the selection stays unattached in
                 // the copy.
                 if (connection.BeginBlock != null)
                 {
-                    var beginBlockIndex = selectedBlocks.IndexOf(connection.BeginBlock);
+                    var beginBlockIndex = blocks.IndexOf(connection.BeginBlock);
                     if (beginBlockIndex != -1)
                     {
-                        var beginParameterIndex = selectedBlocks[beginBlockIndex].Parameters.IndexOf(connection.BeginParameter);
+                        var beginParameterIndex = blocks[beginBlockIndex].Parameters.IndexOf(connection.BeginParameter);
                         if (beginParameterIndex != -1)
                             connectionCopy.SetBegin(blocksCopies[beginBlockIndex].Parameters[beginParameterIndex],
                                                        blocksCopies[beginBlockIndex]);
@@ -98,10 +104,10 @@ namespace DASY.UI.Controls
                 }
                 if (connection.EndBlock != null)
                 {
-                    var endBlockIndex = selectedBlocks.IndexOf(connection.EndBlock);
+                    var endBlockIndex = blocks.IndexOf(connection.EndBlock);
                     if (endBlockIndex != -1)
                     {
-                        var endParameterIndex = selectedBlocks[endBlockIndex].Parameters.IndexOf(connection.EndParameter);
+                        var endParameterIndex = blocks[endBlockIndex].Parameters.IndexOf(connection.EndParameter);
                         if (endParameterIndex != -1)
                             connectionCopy.SetEnd(blocksCopies[endBlockIndex].Parameters[endParameterIndex],
                                                      blocksCopies[endBlockIndex]);
@@ -115,7 +121,7 @@ namespace DASY.UI.Controls
                                     Blocks = blocksCopies,
                                     Connections = connectionsCopies
                                 };
-            clipboardData.CopyToClipboard();
+            return clipboardData;
         }
 
         public void Delete()
@@ -165,6 +171,9 @@ namespace DASY.UI.Controls
             var clipboardData = ClipboardData.GetFromClipboard();
             if (clipboardData == null)
                 return;
+            // Every paste adds copies with UIDs of their own, so that pasting one copy twice gives
+            // two independent groups.
+            clipboardData = CopyBlocks(clipboardData.Blocks, clipboardData.Connections);
             var cursorPosition = PointToClient(Cursor.Position);
             // Calculate the minimum X and Y coordinates amongst the blocks to paste
             var xMin = clipboardData.Blocks.Min(b => b.Location.X);
@@ -186,6 +195,7 @@ namespace DASY.UI.Controls
                     point.Offset(offsetX, offsetY);
             model.Blocks.AddRange(clipboardData.Blocks);
             model.Connections.AddRange(clipboardData.Connections);
+            model.Modified = true;
             Refresh();
         }
 

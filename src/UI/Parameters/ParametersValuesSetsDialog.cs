@@ -63,6 +63,7 @@ namespace DASY.UI.Parameters
       if (result)
       {
         this.model.ParameterSets.Remove((ParametersValuesSet)item.Tag);
+        this.model.Modified = true;
         this.UpdateSetsList();
       }
     }
@@ -119,6 +120,7 @@ namespace DASY.UI.Parameters
         }
       }
 
+      this.model.Modified = true;
       this.DialogResult = DialogResult.OK;
     }
 
@@ -136,6 +138,7 @@ namespace DASY.UI.Parameters
 
       var set = new ParametersValuesSet(newName, allParameters);
       this.model.ParameterSets.Add(set);
+      this.model.Modified = true;
       this.UpdateSetsList();
     }
 
@@ -164,6 +167,7 @@ namespace DASY.UI.Parameters
       set.Parameters.Clear();
       allParameters.ForEach(p => set.Parameters.Add(p.UID, p.Value));
 
+      this.model.Modified = true;
       this.DialogResult = DialogResult.OK;
     }
 
@@ -177,6 +181,7 @@ namespace DASY.UI.Parameters
         {
           var set = (ParametersValuesSet)e.Item.Tag;
           set.Name = e.NewValue;
+          this.model.Modified = true;
         }
         return;
       }
@@ -199,6 +204,7 @@ namespace DASY.UI.Parameters
 
       var setToRename = (ParametersValuesSet)e.Item.Tag;
       setToRename.Name = e.NewValue;
+      this.model.Modified = true;
     }
 
     protected override void Dispose(bool disposing)
