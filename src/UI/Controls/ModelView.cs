@@ -89,7 +89,7 @@ namespace DASY.UI.Controls
             foreach (var connection in connections)
             {
                 var connectionCopy = new Connection();
-                // An endpoint whose block or parameter is not in the selection stays unattached in
+                // An endpoint whose block or parameter is not among the blocks stays unattached in
                 // the copy.
                 if (connection.BeginBlock != null)
                 {
