@@ -61,9 +61,12 @@ namespace DASY.Tests
                         case XYPlotForm plot:
                             Assert.Equal(new[] { "y", "z" }, plot.DataSets.Select(d => d.Name));
                             Assert.Equal("z", plot.Chart.Series.Single().Name);
-                            double best = plot.DataSets[0].Points.Min();
-                            Ui.ClickPoint(plot, "z", plot.DataSets[0].Points.IndexOf(best));
-                            chosenY = best;
+                            // A solution found twice, a few last digits apart, is drawn twice on one
+                            // spot, and the later one lies on top and takes the click.
+                            var ys = plot.DataSets[0].Points;
+                            int best = Enumerable.Range(0, ys.Count).Last(i => ys[i] - ys.Min() < 1e-6);
+                            Ui.ClickPoint(plot, "z", best);
+                            chosenY = ys[best];
                             break;
                         case OptimizationObjectiveDialog objective:
                             objective.DialogResult = DialogResult.Yes;
@@ -78,7 +81,7 @@ namespace DASY.Tests
 
                 Assert.Equal(new[] { "OptimizationForm", "OptimizationObjectiveDialog", "OptimizationObjectiveDialog", "Optimization", "ProgressDialog", "XYPlotForm", "Select solution" }, windows);
                 Assert.Equal(chosenY, y.Value);
-                Assert.Equal((chosenY - 1) / 2, x.Value, 3);
+                Assert.Equal((chosenY - 1) / 2, x.Value, 1e-3);
                 Assert.InRange(x.Value, 0, 10);
                 Assert.Contains("Optimization is finished", Ui.Get<RichTextBox>(form, "logRichTextBox").Text);
             }
