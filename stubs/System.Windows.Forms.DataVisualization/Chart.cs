@@ -60,9 +60,10 @@ namespace System.Windows.Forms.DataVisualization.Charting
         {
             DataPoint hit = null;
             double best = HitDistance;
+            Func<DataPoint, PointF> toPixel = this.ToPixel();
             foreach (DataPoint point in this.Series.SelectMany(s => s.Points))
             {
-                PointF position = this.ToPixel(point);
+                PointF position = toPixel(point);
                 double distance = Math.Sqrt((position.X - x) * (position.X - x) + (position.Y - y) * (position.Y - y));
                 if (distance <= best)
                 {
@@ -135,7 +136,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
         private void DrawCallout(Graphics graphics, CalloutAnnotation annotation)
         {
-            PointF anchor = this.ToPixel(annotation.AnchorDataPoint);
+            PointF anchor = this.ToPixel()(annotation.AnchorDataPoint);
             SizeF size = graphics.MeasureString(annotation.Text, this.Font);
             var box = new RectangleF(anchor.X + 10, anchor.Y - size.Height / 2, size.Width + 6, size.Height + 4);
             if (box.Right > this.ClientSize.Width)
@@ -151,7 +152,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
         private void DrawSeries(Graphics graphics, Series series, Color color)
         {
-            PointF[] points = series.Points.Select(this.ToPixel).ToArray();
+            PointF[] points = series.Points.Select(this.ToPixel()).ToArray();
             if (series.ChartType == SeriesChartType.Line && points.Length > 1)
             {
                 using (var pen = new Pen(color, Math.Max(1, series.BorderWidth)))
@@ -179,13 +180,14 @@ namespace System.Windows.Forms.DataVisualization.Charting
             return max > min ? (min, max) : (min - 1, min + 1);
         }
 
-        private PointF ToPixel(DataPoint point)
+        /// <summary>Where data points are drawn, with the plot area and axis bounds read once.</summary>
+        private Func<DataPoint, PointF> ToPixel()
         {
             Rectangle plot = this.PlotArea;
             (double xMin, double xMax) = this.Range(this.ChartAreas[0].AxisX, p => p.X);
             (double yMin, double yMax) = this.Range(this.ChartAreas[0].AxisY, p => p.Y);
-            return new PointF((float)(plot.Left + (point.X - xMin) / (xMax - xMin) * plot.Width),
-                              (float)(plot.Bottom - (point.Y - yMin) / (yMax - yMin) * plot.Height));
+            return point => new PointF((float)(plot.Left + (point.X - xMin) / (xMax - xMin) * plot.Width),
+                                       (float)(plot.Bottom - (point.Y - yMin) / (yMax - yMin) * plot.Height));
         }
     }
 }
