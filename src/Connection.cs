@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Xml.Linq;
 using DASY.Blocks;
 
@@ -143,10 +144,6 @@ namespace DASY
                     Global.Error("XML error", error, true);
                     return null;
                 }
-
-                // The block is told about the connection only after both block and parameter are
-                // resolved.
-                connection.BeginBlock.OnConnect(connection);
             }
             
             var xmlEnd = connectionElement.Element("End");
@@ -199,8 +196,6 @@ namespace DASY
                     Global.Error("XML error", error, true);
                     return null;
                 }
-
-                connection.EndBlock.OnConnect(connection);
             }
 
             var xmlPoints = connectionElement.Element("Points");
@@ -210,12 +205,15 @@ namespace DASY
                 {
                     var point = ConnectionPoint.CreateFromXml(xmlPoint);
 
-                    // One malformed point discards the whole connection. The blocks it has already
-                    // been connected to are not disconnected.
+                    // One malformed point discards the whole connection.
                     if (point == null) return null;
 
                     connection.Points.Add(point);
                 }
+
+            // The blocks are told about the connection only once it is whole and returned.
+            if (connection.BeginBlock != null) connection.BeginBlock.OnConnect(connection);
+            if (connection.EndBlock != null) connection.EndBlock.OnConnect(connection);
 
             return connection;
         }
@@ -495,19 +493,32 @@ namespace DASY
         {
             var dict = blocks.ToDictionary(b => b.UID, b => b);
             
-            // The dictionary throws on duplicate block UIDs, and TryGetValue throws if a stored
-            // UID is null. Any lookup that fails returns false, leaving the connection only partly
-            // restored.
-            if (!dict.TryGetValue(beginBlockUID, out beginBlock)) return false;
-            if (!dict.TryGetValue(endBlockUID, out endBlock)) return false;
+            // The dictionary throws on duplicate block UIDs. An end stored without a UID was not
+            // set and stays unset. Any lookup that fails returns false, leaving the connection
+            // only partly restored.
+            if (beginBlockUID != null && !dict.TryGetValue(beginBlockUID, out beginBlock)) return false;
+            if (endBlockUID != null && !dict.TryGetValue(endBlockUID, out endBlock)) return false;
 
-            beginParameter = beginBlock.Parameters.FirstOrDefault(p => p.UID == beginParameterUID);
-            if (beginParameter == null) return false;
+            beginParameter = beginBlock?.Parameters.FirstOrDefault(p => p.UID == beginParameterUID);
+            if (beginParameter == null && beginBlock != null) return false;
 
-            endParameter = endBlock.Parameters.FirstOrDefault(p => p.UID == endParameterUID);
-            if (endParameter == null) return false;
+            endParameter = endBlock?.Parameters.FirstOrDefault(p => p.UID == endParameterUID);
+            if (endParameter == null && endBlock != null) return false;
 
             return true;
+        }
+
+        /// <summary>
+        /// The UIDs are taken again from the ends as they are now, because copying a submodel
+        /// block gives the parameters inside it new UIDs after the ends were set.
+        /// </summary>
+        [OnSerializing]
+        private void BeforeSerialization(StreamingContext context)
+        {
+            BeginBlock = beginBlock;
+            BeginParameter = beginParameter;
+            EndBlock = endBlock;
+            EndParameter = endParameter;
         }
 
         /// <summary>

@@ -272,6 +272,7 @@ namespace DASY
             DialogResult result = dialog.ShowDialog();
             if (result != DialogResult.OK)
             {
+                dialog.Dispose();
                 return null;
             }
             string filePath = dialog.FileName;
@@ -289,6 +290,7 @@ namespace DASY
             DialogResult result = dialog.ShowDialog();
             if (result != DialogResult.OK)
             {
+                dialog.Dispose();
                 return null;
             }
             string filePath = dialog.FileName;

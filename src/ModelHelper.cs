@@ -26,7 +26,7 @@ namespace DASY
         {
           // Collection stops at the first block whose expressions cannot be simplified, and later
           // blocks are not read.
-          return;
+          break;
         }
 
         this.blocksExpressions.AddRange(allExpressions);
@@ -126,10 +126,10 @@ namespace DASY
     }
 
     /// <summary>
-    /// The classification is rebuilt from scratch. The first pass covers every block expression,
-    /// and later passes recheck only the expressions returned for newly dependent parameters. The
-    /// loop ends once a pass adds no new dependent, because only new dependents contribute
-    /// expressions.
+    /// The classification is rebuilt from scratch. The first pass covers every block expression
+    /// and then the known parameters that no block expression holds, and later passes recheck
+    /// only the expressions returned for newly dependent parameters. The loop ends once a pass
+    /// adds no new dependent, because only new dependents contribute expressions.
     /// </summary>
     public void UpdateDependentParameters()
     {
@@ -140,6 +140,14 @@ namespace DASY
       foreach (var expression in this.blocksExpressions)
       {
         expressionsToUpdate.AddRange(UpdateDependentParameters(expression));
+      }
+
+      // A known parameter that is in no block expression, such as an input block's, is known as
+      // well, and it defines the parameters connected to it.
+      foreach (var parameter in this.allParameters.Keys.Where(p => this.parametersData[p].Checked && !this.knownParameters.Contains(p) && !this.dependentParameters.Contains(p)))
+      {
+        this.knownParameters.Add(parameter);
+        expressionsToUpdate.AddRange(PropagateDependentParameter(parameter));
       }
 
       while (expressionsToUpdate.Count > 0)
@@ -173,7 +181,7 @@ namespace DASY
             // every expression that contains it.
             if (this.parametersData[subparameter].Checked)
             {
-              string texts = this.allParameters[subparameter].Select(e => e.OriginalExpression ?? e.Text).Aggregate((w, n) => w + "\n" + n);
+              string texts = string.Join("\n", this.allParameters[subparameter].Select(e => e.OriginalExpression ?? e.Text));
               string msg = string.Format("Known parameter \"{0}\" can not be dependent. This parameter is involved in following relations:\n\n{1}", subparameter.Name, texts);
               Global.Error("Dependent parameters", msg, true);
             }
@@ -217,6 +225,7 @@ namespace DASY
       {
         var parameter = uncheckedParameters.First();
         this.dependentParameters.Add(parameter);
+        expressionsToUpdate.AddRange(this.allParameters[parameter]);
         expressionsToUpdate.AddRange(PropagateDependentParameter(parameter));
       }
 

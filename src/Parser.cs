@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using DASY.Expressions;
 using DASY.Expressions.Functions;
 using DASY.Expressions.Operations;
@@ -16,10 +17,11 @@ namespace DASY
     internal class Parser
     {
         /// <summary>
-        /// Scanned in this order on every reduction pass, so '^' is combined before '*' and '/',
-        /// which are combined before '+' and '-'.
+        /// Groups of equal priority, scanned in this order on every reduction pass, so '^' is
+        /// combined before '*' and '/', which are combined before '+' and '-'. Within a group the
+        /// leftmost operator is combined first, so "a-b+c" is (a-b)+c.
         /// </summary>
-        private static readonly char[] Operators = new[] {'^', '*', '/', '+', '-'};
+        private static readonly string[] Operators = new[] {"^", "*/", "+-"};
         private readonly Dictionary<Parameter, ParameterExpression> parameters;
         private readonly Dictionary<string, Expression> expressions = new Dictionary<string, Expression>();
         private string initialExpression;
@@ -318,7 +320,7 @@ namespace DASY
                         }
                     }
                     double num;
-                    if (!double.TryParse(nums, out num))
+                    if (!double.TryParse(nums, NumberStyles.Float, CultureInfo.InvariantCulture, out num))
                     {
                         return string.Format("Assumed that \"{0}\" is a number.", nums);
                     }
@@ -510,7 +512,7 @@ namespace DASY
                 }
 
                 // Only a '-' at index 0 directly before the first '(' is removed together with the
-                // group.
+                // group, which is then stored as -1 * group.
                 bool neg = pos == 1 && expression[0] == '-';
                                 
                 Expression subexp;
@@ -526,20 +528,20 @@ namespace DASY
                 string repl = GetNextExpressionReplacement();
                 expression = expression.Remove(pos, fp - pos + 1);
                 expression = expression.Insert(pos, repl);
-                expressions.Add(repl, subexp);
+                expressions.Add(repl, neg ? OperationsFactory.CreateOperation('*', new NumberExpression(-1), subexp) : subexp);
             }
 
             bool ok = false;
-            // Each pass combines one operator (the first found in priority order) with its two
+            // Each pass combines one operator (the leftmost of the first group found) with its two
             // neighbouring placeholders into a new placeholder. The loop ends when the whole text
             // is a single known placeholder. If no operator is left and that is not the case, the
             // input is malformed.
             while (!ok)
             {
                 bool opFound = false;
-                foreach (char oper in Operators)
+                foreach (string operators in Operators)
                 {
-                    int p = expression.IndexOf(oper);
+                    int p = expression.IndexOfAny(operators.ToCharArray());
                     if (p != -1)
                     {
                         opFound = true;
@@ -564,10 +566,10 @@ namespace DASY
                             return string.Format("Can not get expression with name {0}.", rightName);
                         }
 
-                        Expression op = OperationsFactory.CreateOperation(oper, left, right);
+                        Expression op = OperationsFactory.CreateOperation(expression[p], left, right);
                         if (op == null)
                         {
-                            return string.Format("Unknown operator \"{0}\".", oper);
+                            return string.Format("Unknown operator \"{0}\".", expression[p]);
                         }
 
                         string repl = GetNextExpressionReplacement();

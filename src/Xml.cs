@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Linq;
 
 namespace DASY
@@ -40,14 +41,14 @@ namespace DASY
         }
 
         /// <summary>
-        /// Parses with the current culture, so a file written where the decimal separator is a
-        /// comma may read back as the default elsewhere.
+        /// Parses with the invariant culture, in which XElement writes numbers, so a file reads
+        /// back the same whatever the decimal separator of the machine.
         /// </summary>
         public static double GetDouble(XElement element, double @default)
         {
             double result;
             var text = GetString(element, string.Empty);
-            if (!double.TryParse(text, out result))
+            if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
             {
                 return @default;
             }
@@ -59,7 +60,7 @@ namespace DASY
         {
             double result;
             var text = GetString(attribute, string.Empty);
-            if (!double.TryParse(text, out result))
+            if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
             {
                 return @default;
             }
@@ -218,7 +219,7 @@ namespace DASY
                 return false;
             }
 
-            if (!double.TryParse(text, out result))
+            if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
             {
                 return false;
             }
@@ -236,7 +237,7 @@ namespace DASY
                 return false;
             }
 
-            if (!double.TryParse(text, out result))
+            if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
             {
                 return false;
             }

@@ -20,9 +20,18 @@ namespace DASY.Tests
                 var block = (ComponentBlock)Ui.Drop(Ui.ActiveView(form), "Component", 100, 100);
                 Ui.Modal(block.Edit, dialog =>
                 {
+                    ListView left = Ui.Get<ListView>(dialog, "leftParametersListView");
+                    // Parameters that the relations no longer use leave both lists.
+                    Ui.Get<TextBox>(dialog, "relationsTextBox").Text = "y = a*b + c*d";
+                    Ui.Call(dialog, "ParseRelations");
+                    foreach (ListViewItem item in left.Items.Cast<ListViewItem>().Where(i => i.Text == "c" || i.Text == "d").ToList())
+                    {
+                        left.Items.Remove(item);
+                        Ui.Get<ListView>(dialog, "rightParametersListView").Items.Add(item);
+                    }
                     Ui.Get<TextBox>(dialog, "relationsTextBox").Text = "y = 2*x + 1";
                     Ui.Call(dialog, "ParseRelations");
-                    ListView left = Ui.Get<ListView>(dialog, "leftParametersListView");
+                    Assert.Empty(Ui.Get<ListView>(dialog, "rightParametersListView").Items);
                     Assert.Equal(new[] { "x", "y" }, left.Items.Cast<ListViewItem>().Select(i => i.Text));
                     ListViewItem y = left.Items[1];
                     left.Items.Remove(y);
@@ -40,6 +49,19 @@ namespace DASY.Tests
                 Assert.Equal(new[] { "y = 2*x + 1" }, block.Relations);
                 Assert.Single(block.BlocksExpressions);
                 Assert.True(form.GetActiveModel().Modified);
+
+                // A name edited in place renames the parameter and its relations, and stays.
+                Ui.Modal(block.Edit, dialog =>
+                {
+                    var rename = new AfterFieldEditEventArgs(Ui.Get<ListView>(dialog, "rightParametersListView").Items[0], 0, MyListView.FieldType.TextBox, null, "y", "h");
+                    Ui.Call(dialog, "OnAfterFieldEdit", null, rename);
+                    rename.Item.Text = "h";
+                    Ui.Call(dialog, "okButton_Click", null, EventArgs.Empty);
+                });
+                Ui.Modal(block.Edit, dialog => Ui.Call(dialog, "okButton_Click", null, EventArgs.Empty));
+                Assert.Same(right, block.RightParameters.Single());
+                Assert.Equal("h", right.Name);
+                Assert.Equal(new[] { "h = 2*x + 1" }, block.Relations);
             }
         }
 
@@ -80,17 +102,24 @@ namespace DASY.Tests
                     dialog.DialogResult = DialogResult.OK;
                 });
 
-                outputs(3);
-                Assert.Equal(3, splitter.RightParameters.Count);
+                outputs(4);
+                Assert.Equal(4, splitter.RightParameters.Count);
                 view.Refresh();
                 ComponentBlock block = Ui.Component(view, 300, 100, "z = u - 1", "z");
                 ModelViewTests.Wire(view, splitter, splitter.RightParameters[2], block.LeftParameters[0]);
                 Connection connection = view.Model.Connections.Single();
 
+                // A wire that ends at an output keeps its begin when that output is removed.
+                ComponentBlock source = Ui.Component(view, 300, 250, "v = 2*w", "v");
+                ModelViewTests.Wire(view, source, source.RightParameters[0], splitter.RightParameters[3]);
+                Connection ending = view.Model.Connections.Last();
+
                 outputs(2);
                 Assert.Equal(2, splitter.RightParameters.Count);
                 Assert.Null(connection.BeginParameter);
                 Assert.Same(block.LeftParameters[0], connection.EndParameter);
+                Assert.Same(source.RightParameters[0], ending.BeginParameter);
+                Assert.Null(ending.EndParameter);
             }
         }
     
@@ -106,6 +135,9 @@ namespace DASY.Tests
                     Ui.Call(dialog, "addToolStripMenuItem_Click", null, EventArgs.Empty);
                     Ui.Call(dialog, "addToolStripMenuItem_Click", null, EventArgs.Empty);
                     Assert.Equal(new[] { "p1", "p2" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+                    // Scrolling with no cell being edited leaves Enter and Escape to the dialog.
+                    Ui.Call(list, "OnScroll");
+                    Assert.Same(Ui.Get<Button>(dialog, "okButton"), dialog.AcceptButton);
                     foreach (string name in new[] { "p1", "2p", "speed" })
                     {
                         var rename = new AfterFieldEditEventArgs(list.Items[1], 0, MyListView.FieldType.TextBox, null, "p2", name);
@@ -121,6 +153,7 @@ namespace DASY.Tests
                 Assert.Equal("m/s", input.RightParameters[1].Units);
 
                 Parameter p1 = input.RightParameters[0];
+                form.GetActiveModel().Modified = false;
                 Ui.Dialog<InputParametersBlockDialog>(input.Edit, dialog =>
                 {
                     ListView list = Ui.Get<ListView>(dialog, "parametersListView");
@@ -129,6 +162,7 @@ namespace DASY.Tests
                     Ui.Call(dialog, "okButton_Click", null, EventArgs.Empty);
                 });
                 Assert.Same(p1, input.RightParameters.Single());
+                Assert.True(form.GetActiveModel().Modified);
 
                 var output = (OutputParametersBlock)Ui.Drop(Ui.ActiveView(form), "Output Parameters", 300, 100);
                 Ui.Dialog<OutputParametersBlockDialog>(output.Edit, dialog =>
@@ -141,6 +175,16 @@ namespace DASY.Tests
                     Ui.Call(dialog, "okButton_Click", null, EventArgs.Empty);
                 });
                 Assert.Equal("p2", output.LeftParameters.Single().Name);
+
+                form.GetActiveModel().Modified = false;
+                Ui.Dialog<OutputParametersBlockDialog>(output.Edit, dialog =>
+                {
+                    Ui.Get<ListView>(dialog, "parametersListView").Items[0].Selected = true;
+                    Ui.Get<ContextMenuStrip>(dialog, "contextMenuStrip").Items[1].PerformClick();
+                    Ui.Call(dialog, "okButton_Click", null, EventArgs.Empty);
+                });
+                Assert.Empty(output.LeftParameters);
+                Assert.True(form.GetActiveModel().Modified);
             }
         }
     }

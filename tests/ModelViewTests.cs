@@ -112,6 +112,22 @@ namespace DASY.Tests
                 Assert.Equal(2, view.Model.Blocks.Count);
                 Ui.Answer(DialogResult.Yes, () => Ui.Call(view, "OnKeyDown", new KeyEventArgs(Keys.Delete)));
                 Assert.Empty(view.Model.Blocks);
+
+                // A deleted block takes along only its own end of a wire, here one begun at its left port.
+                ComponentBlock c = Ui.Component(view, 100, 100, "y = 2*x + 1", "y");
+                ComponentBlock d = Ui.Component(view, 300, 100, "z = u - 1", "z");
+                Wire(view, c, c.LeftParameters[0], d.RightParameters[0]);
+                Ui.Drag(view, new Point(100, 100), new Point(100, 100));
+                Ui.Answer(DialogResult.Yes, () => Ui.Call(view, "OnKeyDown", new KeyEventArgs(Keys.Delete)));
+                Connection wire = view.Model.Connections.Single();
+                Assert.Null(wire.BeginParameter);
+                Assert.Same(d.RightParameters[0], wire.EndParameter);
+
+                // A rubber band drawn on a scrolled view selects the blocks under it.
+                Ui.Drop(view, "Splitter", 2000, 1500);
+                view.AutoScrollPosition = new Point(200, 0);
+                Ui.Drag(view, new Point(30, 30), new Point(100, 100));
+                Assert.Same(d, Ui.Get<System.Collections.Generic.List<Block>>(view, "selectedBlocks").Single());
             }
         }
 
@@ -167,6 +183,14 @@ namespace DASY.Tests
                 Assert.Same(submodelBlock.Model, form.GetActiveModel());
                 Assert.Equal(@"Model\Submodel", Ui.Get<TabControl>(form, "modelsTabControl").SelectedTab.Text);
 
+                // A submodel holding a wire with a loose end is copied and pasted with its wires.
+                Ui.Drag(Ui.ActiveView(form), a.GetPortPosition(a.LeftParameters[0]), new Point(20, 300));
+                Ui.Get<ContextMenu>(view, "blockMenu").MenuItems[4].PerformClick();
+                Ui.Get<ContextMenu>(view, "contextMenu").MenuItems[0].PerformClick();
+                var pasted = (SubmodelBlock)view.Model.Blocks.Last();
+                Assert.NotSame(submodelBlock, pasted);
+                Assert.Equal(new[] { "y-u", "x-", "z-z" }, pasted.Model.Connections.Select(c => c.BeginParameter?.Name + "-" + c.EndParameter?.Name));
+
                 File.Delete(file);
                 Ui.Modal(() => Ui.Call(form, "saveAsToolStripMenuItem_Click", null, EventArgs.Empty), Ui.FileDialog(file));
                 Assert.Equal(3, Ui.Get<TabControl>(form, "modelsTabControl").TabCount);
@@ -188,7 +212,8 @@ namespace DASY.Tests
         internal static void Wire(ModelView view, Block from, Parameter begin, Parameter end)
         {
             Point target = view.Model.Blocks.Single(b => b.Parameters.Contains(end)).GetPortPosition(end);
-            Ui.Call(view, "StartMovingPort", from, from.RightParameters.IndexOf(begin), false, true, from.GetPortPosition(begin));
+            bool left = from.LeftParameters.Contains(begin);
+            Ui.Call(view, "StartMovingPort", from, left ? from.LeftParameters.IndexOf(begin) : from.RightParameters.IndexOf(begin), left, true, from.GetPortPosition(begin));
             Ui.Mouse(view, "OnMouseMove", target.X, target.Y);
             Ui.Mouse(view, "OnMouseUp", target.X, target.Y);
         }

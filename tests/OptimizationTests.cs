@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using DASY.Blocks;
 using DASY.Optimization;
+using DASY.Optimization.GeneticAlgorithm;
 using DASY.UI;
 using DASY.UI.Controls;
 using DASY.UI.Optimization;
@@ -85,6 +86,74 @@ namespace DASY.Tests
                 Assert.InRange(x.Value, 0, 10);
                 Assert.Contains("Optimization is finished", Ui.Get<RichTextBox>(form, "logRichTextBox").Text);
             }
+        }
+
+        [Fact]
+        public void AnOddPopulationWhoseObjectivesAllAgreeIsBredWithItsArchives()
+        {
+            using (MainForm form = Ui.NewMainForm())
+            {
+                ModelView view = Ui.ActiveView(form);
+                ComponentBlock a = Ui.Component(view, 100, 100, "y = 2*x + 1", "y");
+                ComponentBlock b = Ui.Component(view, 300, 200, "z = u - 1", "z");
+                ModelViewTests.Wire(view, a, a.LeftParameters[0], b.LeftParameters[0]);
+                // Equal limits give every solution the same x, and so the same objective u = x.
+                a.LeftParameters[0].HasLimits = true;
+                int points = 0;
+                Ui.Modal(() =>
+                {
+                    Ui.Get<ToolStripMenuItem>(form, "optimizeToolStripMenuItem").PerformClick();
+                    DateTime end = DateTime.Now.AddMinutes(2);
+                    while (points == 0 && DateTime.Now < end)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(10);
+                    }
+                }, window =>
+                {
+                    if (window is OptimizationForm dialog)
+                    {
+                        ListView parameters = Ui.Get<ListView>(dialog, "parametersListView");
+                        foreach (ListViewItem parameter in parameters.Items.Cast<ListViewItem>().ToList())
+                        {
+                            parameter.Checked = parameter.Text == "x";
+                        }
+                        foreach (ListViewItem objective in parameters.Items.Cast<ListViewItem>().Where(i => i.Text != "x").ToList())
+                        {
+                            Ui.Call(dialog, "optimizationObjectivesListView_DragDrop", null, new DragEventArgs(new DataObject(objective), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move));
+                        }
+                        ListView options = Ui.Get<ListView>(dialog, "optionsListView");
+                        Ui.Call(dialog, "parametersListView_AfterFieldEdit", null, new AfterFieldEditEventArgs(options.Items[2], 1, MyListView.FieldType.TextBox, null, "", "5"));
+                        Ui.Call(dialog, "parametersListView_AfterFieldEdit", null, new AfterFieldEditEventArgs(options.Items[3], 1, MyListView.FieldType.TextBox, null, "", "3"));
+                        Ui.Call(dialog, "startButton_Click", null, EventArgs.Empty);
+                    }
+                    else if (window is XYPlotForm plot)
+                    {
+                        points = plot.DataSets[0].Points.Count;
+                        plot.Close();
+                    }
+                    else if (!(window is ProgressDialog))
+                    {
+                        window.DialogResult = window is OptimizationObjectiveDialog ? DialogResult.Yes : DialogResult.OK;
+                    }
+                });
+
+                // The last generation of 5 is shown with the 5 solutions that the archives kept from
+                // the generation before, one of which passed on unpaired.
+                Assert.InRange(points, 9, 10);
+            }
+        }
+
+        [Fact]
+        public void AGenomeIsDecodedWithItsOwnNumberOfBits()
+        {
+            new Genome(1, 2);
+            var genome = new Genome(1, 8);
+            for (int i = 0; i < genome.Genes.Length; i++)
+            {
+                genome.Genes[i] = true;
+            }
+            Assert.Equal(255 * 10.0 / 256, genome.GetVariableValues(new[] { new Parameter("x") { MaxValue = 10 } })[0], 9);
         }
 
         [Fact]

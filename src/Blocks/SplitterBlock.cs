@@ -88,10 +88,13 @@ namespace DASY.Blocks
                         = Program.MainForm.GetActiveModel().GetConnection(parameter);
                     if (connection != null)
                     {
-                        // The connection's begin is cleared before removal; it is dropped from the
-                        // model only when its end is also empty.
-                        connection.SetBegin(null, null);
-                        if (connection.EndParameter == null)
+                        // The removed output's own end of the connection is cleared; the connection
+                        // is dropped from the model only when its other end is also empty.
+                        if (connection.BeginParameter == parameter)
+                            connection.SetBegin(null, null);
+                        else
+                            connection.SetEnd(null, null);
+                        if (connection.BeginParameter == null && connection.EndParameter == null)
                         {
                             Program.MainForm.GetActiveModel().Connections.Remove(connection);
                         }

@@ -194,19 +194,19 @@ namespace DASY.Expressions
                     var parameter = ((ParameterExpression)exp.Operand1).Parameter;
                     var expression = exp.Operand2;
 
-                    // A binding for a known parameter is reported but never removed from the list,
-                    // so the outer loop does not end while it remains.
+                    // A binding for a known parameter is reported and removed from the list.
                     if (parameter.IsKnown)
                     {
                         Global.Error("Restore expression", "Can not set value for known parameter.", true);
+                        toRemove.Add(exp);
                         continue;
                     }
 
                     var sep = expression.GetParameters();
 
                     // A binding is evaluated only when every parameter it uses is already known or
-                    // restored earlier. If no binding qualifies in a pass, nothing is removed and
-                    // the while loop does not terminate.
+                    // restored earlier. If no binding qualifies in a pass, the rest can not be
+                    // evaluated and the restoring stops.
                     if (!sep.Any(p => !p.IsKnown && !knowns.Contains(p)))
                     {
                         var res = expression.Evaluate();
@@ -222,6 +222,12 @@ namespace DASY.Expressions
                         toRemove.Add(exp);
                         knowns.Add(parameter);
                     }
+                }
+
+                if (!toRemove.Any())
+                {
+                    Global.Error("Restore expression", "Can not compute parameters that depend on each other.", true);
+                    return;
                 }
 
                 // Removal is deferred to here because the list is being enumerated above.

@@ -67,9 +67,9 @@ namespace DASY.Expressions
 
         public override bool RestoreAfterDeserialization(Dictionary<string, Parameter> parameters)
         {
-            // Returns false when the stored UID is not in the dictionary; the parameter is then
-            // left null.
-            return parameters.TryGetValue(this.parameterUID, out this.parameter);
+            // Returns false when no UID was stored or it is not in the dictionary; the parameter
+            // is then left null.
+            return this.parameterUID != null && parameters.TryGetValue(this.parameterUID, out this.parameter);
         }
 
         public override XElement ToXml()

@@ -81,10 +81,15 @@ namespace DASY.Optimization
                     ModelHelper.UpdateDependentParameters();
                 }
 
-                // When the options check fails, the saved state is not restored, because OnStop is
-                // never reached on this path.
+                // When the options check fails, OnStop is never reached, so the known flags are
+                // restored here.
                 if (!CheckOptions())
+                {
+                    foreach (var p in InitialKnown)
+                        p.Key.IsKnown = p.Value;
+                    form.Dispose();
                     return;
+                }
 
                 var optimizationThread = new Thread(() => StartOptimization());
                 optimizationThread.Start();
@@ -106,8 +111,8 @@ namespace DASY.Optimization
         ProgressDialog progress;
 
         /// <summary>
-        /// Restores every parameter's value and known flag, then closes the dialog on its own
-        /// thread.
+        /// Restores every parameter's value and known flag, then closes the dialog on the main
+        /// window's thread, after the posted ShowDialog has run.
         /// </summary>
         protected void OnStop(string message)
         {
@@ -121,7 +126,7 @@ namespace DASY.Optimization
 
             Global.Log(string.Format("Optimization is finished: {0}", message));
             if (progress != null)
-                progress.Invoke((MethodInvoker) (() =>
+                Program.MainForm.Invoke((MethodInvoker) (() =>
                                                      {
                                                          progress.Close();
                                                          progress.Dispose();

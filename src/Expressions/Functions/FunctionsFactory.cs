@@ -154,10 +154,10 @@ namespace DASY.Expressions.Functions
 
         private static ExpressionResult Tan(FunctionExpression function, IList<ExpressionResult> argResults)
         {
-            // Poles are found after reducing modulo 2*pi, with a 1e-10 tolerance. For example,
-            // 5*pi/2 % 2*pi = pi/2, which is reported as an error instead of returning a huge
-            // finite value.
-            double tanArgNormalized = argResults[0].Value % (2*Math.PI);
+            // Poles are found after reducing into [0; 2*pi), with a 1e-10 tolerance. For example,
+            // 5*pi/2 reduces to pi/2 and -pi/2 to 3*pi/2, which are reported as an error instead of
+            // returning a huge finite value.
+            double tanArgNormalized = (argResults[0].Value % (2*Math.PI) + 2*Math.PI) % (2*Math.PI);
             ExpressionResult result = new ExpressionResult();
 
             if (Math.Abs(tanArgNormalized - Math.PI/2) < 1e-10)

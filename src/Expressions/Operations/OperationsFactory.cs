@@ -50,7 +50,8 @@ namespace DASY.Expressions.Operations
 
             // A negative base with a fractional exponent has no real result and would give NaN
             // from Math.Pow. For example, -8 ^ 0.5 is an error while -8 ^ 2 = 64 is computed. The
-            // % 1 test allows a fraction of up to 1e-10.
+            // % 1 test allows a fraction of up to 1e-10, and a negative base then takes the
+            // exponent rounded to an integer.
             if (operandResult1.Value < 0 && Math.Abs(operandResult2.Value % 1) > 1e-10)
             {
                 result.Error = true;
@@ -59,7 +60,7 @@ namespace DASY.Expressions.Operations
             }
             else
             {
-                result.Value = Math.Pow(operandResult1.Value, operandResult2.Value);
+                result.Value = Math.Pow(operandResult1.Value, operandResult1.Value < 0 ? Math.Round(operandResult2.Value) : operandResult2.Value);
             }
 
             return result;

@@ -120,6 +120,7 @@ namespace DASY.Optimization.GeneticAlgorithm
                                                 };
                 
                 form.ShowDialog();
+                form.Dispose();
             }));
         }
 

@@ -7,8 +7,8 @@ namespace DASY.Optimization.GeneticAlgorithm
   internal class Genome
   {
     /// <summary>
-    /// pow2 is fixed by the first genome created, so every genome is assumed to use that same
-    /// bitsPerGene.
+    /// pow2 follows the bitsPerGene of the latest genome created, so the genomes of one run are
+    /// assumed to use that same bitsPerGene.
     /// </summary>
     private static int pow2;
     private static int solutionsNum;
@@ -26,7 +26,7 @@ namespace DASY.Optimization.GeneticAlgorithm
       this.Genes = new bool[bitsPerGene * numberOfGenes];
       this.Objectives = null;
 
-      if (pow2 == 0)
+      if (pow2 != 1 << bitsPerGene)
       {
         pow2 = 1 << bitsPerGene;
       }

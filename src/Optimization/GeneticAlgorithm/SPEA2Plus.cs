@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace DASY.Optimization.GeneticAlgorithm
@@ -95,7 +96,7 @@ namespace DASY.Optimization.GeneticAlgorithm
 
                 double doubleParamValue;
 
-                if (!double.TryParse(option.Value, out doubleParamValue))
+                if (!double.TryParse(option.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out doubleParamValue))
                 {
                     Global.Error("Wrong value", string.Format("Optimization option \"{0}\" must be a number in range (0; 1].", option.Name), false);
                     return false;
@@ -109,8 +110,7 @@ namespace DASY.Optimization.GeneticAlgorithm
                 }
             }
 
-            // Population size and generation count must be positive integers. Odd population sizes
-            // pass this check.
+            // Population size and generation count must be positive integers.
             for (int i = 2; i < 4; i++)
             {
                 option = options[i];
@@ -131,8 +131,8 @@ namespace DASY.Optimization.GeneticAlgorithm
         /// <returns>True if optimization finished correctly, false otherwise.</returns>
         protected override bool StartOptimization()
         {
-            Crossover = double.Parse(options[0].Value);
-            Mutation = double.Parse(options[1].Value);
+            Crossover = double.Parse(options[0].Value, NumberStyles.Float, CultureInfo.InvariantCulture);
+            Mutation = double.Parse(options[1].Value, NumberStyles.Float, CultureInfo.InvariantCulture);
             PopulationSize = int.Parse(options[2].Value);
             GenerationsNum = int.Parse(options[3].Value);
             BitsPerGene = int.Parse(options[4].Value);
@@ -203,13 +203,13 @@ namespace DASY.Optimization.GeneticAlgorithm
             OnStop(stopDescription);
 
             // After an evaluation error the fitness values are incomplete, so no solution is
-            // chosen. The method still returns true.
+            // chosen and false is returned.
             if (!hasError)
             {
                 ChooseSolution(allSolutions);
             }
 
-            return true;
+            return !hasError;
         }
 
         /// <summary>
@@ -228,9 +228,9 @@ namespace DASY.Optimization.GeneticAlgorithm
             var shuffleRange = 0.05 + (Random.NextDouble() * 0.05);
             Shuffle(solutions, shuffleRange);
 
-            // Pairs are taken as (0,1), (2,3), and so on up to PopulationSize. An odd
-            // PopulationSize makes index2 equal PopulationSize, which is past the end of the list.
-            for (var index1 = 0; index1 < PopulationSize ; index1 += 2)
+            // Pairs are taken as (0,1), (2,3), and so on up to PopulationSize. With an odd
+            // PopulationSize the last solution has no pair and passes on as it is.
+            for (var index1 = 0; index1 + 1 < PopulationSize ; index1 += 2)
             {
                 var index2 = index1 + 1;
                 var s1 = solutions[index1];
@@ -667,8 +667,9 @@ namespace DASY.Optimization.GeneticAlgorithm
                         // Each objective difference is divided by that objective's range over all
                         // solutions, so every objective contributes on a comparable scale. If
                         // every solution has the same value for an objective, the diameter is 0
-                        // and the division yields NaN.
-                        distance += Math.Pow((solutions[index].Objectives[d] - solutions[index2].Objectives[d]) / diameters[d], 2);
+                        // and that objective adds nothing.
+                        if (diameters[d] > 0)
+                            distance += Math.Pow((solutions[index].Objectives[d] - solutions[index2].Objectives[d]) / diameters[d], 2);
                     }
 
                     distance = Math.Sqrt(distance);
@@ -682,15 +683,15 @@ namespace DASY.Optimization.GeneticAlgorithm
             distancesInObjectiveSpace = new double[solutions.Count, solutions.Count];
             Array.Copy(distances, distancesInObjectiveSpace, solutions.Count * solutions.Count);
             
-            // Sort arrays to find k smallest distances
-            var k = Convert.ToInt32(Math.Sqrt(solutions.Count));
+            // Sort arrays to find k smallest distances; k is below the number of solutions.
+            var k = Math.Min(Convert.ToInt32(Math.Sqrt(solutions.Count)), solutions.Count - 1);
 
-            // Partial selection sort per row: only the first k columns end up holding the k
-            // smallest distances in ascending order. The row's zero self-distance is among the
-            // candidates, so it takes the first slot.
+            // Partial selection sort per row: only the first k + 1 columns end up holding the
+            // k + 1 smallest distances in ascending order. The row's zero self-distance is among
+            // the candidates, so it takes the first slot.
             for (var index1 = 0; index1 < solutions.Count; index1++)
             {
-                for (var i = 0; i < k; i++)
+                for (var i = 0; i <= k; i++)
                 {
                     for (var index2 = i + 1; index2 < solutions.Count; index2++)
                     {
@@ -704,10 +705,10 @@ namespace DASY.Optimization.GeneticAlgorithm
                 }
             }
 
-            // Distance to the k-th nearest neighbour sits at column k-1 after the partial sort.
+            // Distance to the k-th nearest neighbour sits at column k after the partial sort.
             // Adding 2 keeps this term in (0; 0.5], so it never outweighs one unit of raw fitness.
             // For example, a distance of 0 gives 0.5 and a distance of 2 gives 0.25.
-            var distsFitness = solutions.Select((g, i) => 1 / (distances[i, k - 1] + 2)).ToArray();
+            var distsFitness = solutions.Select((g, i) => 1 / (distances[i, k] + 2)).ToArray();
             
             for (var i = 0; i < solutions.Count; i++)
             {

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Linq;
+using System.Text.RegularExpressions;
 using DASY.Blocks;
 using DASY.Expressions;
 using DASY.UI.Controls;
@@ -241,13 +242,13 @@ namespace DASY.UI.Blocks
 
             // The removals are collected with ToList before the loop runs, so the loop does not
             // modify Items while the query is still enumerating it.
-            var removedItems = leftParametersListView.Items.Cast<ListViewItem>().Where(lvi => removeParameters.Contains(lvi.Tag));
+            var removedItems = leftParametersListView.Items.Cast<ListViewItem>().Where(lvi => removeParameters.Contains(lvi.Tag)).ToList();
             foreach (var lvi in removedItems)
             {
                 leftParametersListView.Items.Remove(lvi);
             }
             // The same removal is applied to the right list, also collected before the loop.
-            removedItems = rightParametersListView.Items.Cast<ListViewItem>().Where(lvi => removeParameters.Contains(lvi.Tag));
+            removedItems = rightParametersListView.Items.Cast<ListViewItem>().Where(lvi => removeParameters.Contains(lvi.Tag)).ToList();
             foreach (var lvi in removedItems)
             {
                 rightParametersListView.Items.Remove(lvi);
@@ -307,14 +308,20 @@ namespace DASY.UI.Blocks
             block.BlocksExpressions.AddRange(simplifiedExpressions);
             block.Relations.Clear();
             // The raw lines are stored, including blank ones. Only the parsed expressions ignore
-            // blank lines.
-            block.Relations.AddRange(relationsTextBox.Lines);
+            // blank lines. A name edited in place is written back to its parameter below, and
+            // renames the parameter, but no function call, in the stored lines as well.
+            var renames = leftParametersListView.Items.Cast<ListViewItem>().Concat(rightParametersListView.Items.Cast<ListViewItem>())
+                .Where(lvi => ((Parameter)lvi.Tag).Name != lvi.Text)
+                .ToDictionary(lvi => ((Parameter)lvi.Tag).Name.ToUpper(), lvi => lvi.Text);
+            var oldNames = new Regex(@"\b(" + string.Join("|", renames.Keys.Select(Regex.Escape)) + @")\b(?!\s*\()", RegexOptions.IgnoreCase);
+            block.Relations.AddRange(relationsTextBox.Lines.Select(l => renames.Count == 0 ? l : oldNames.Replace(l, m => renames[m.Value.ToUpper()])));
 
             block.LeftParameters.Clear();
             foreach (ListViewItem lvi in leftParametersListView.Items)
             {
                 // Every item's Tag is expected to be a Parameter. The cast throws otherwise.
                 var parameter = (Parameter) lvi.Tag;
+                parameter.Name = lvi.Text;
                 parameter.ShowInBlock = lvi.Checked;
                 parameter.Units = lvi.SubItems[1].Text;
                 parameter.Description = lvi.SubItems[2].Text;
@@ -325,6 +332,7 @@ namespace DASY.UI.Blocks
             foreach (ListViewItem lvi in rightParametersListView.Items)
             {
                 var parameter = (Parameter)lvi.Tag;
+                parameter.Name = lvi.Text;
                 parameter.ShowInBlock = lvi.Checked;
                 parameter.Units = lvi.SubItems[1].Text;
                 parameter.Description = lvi.SubItems[2].Text;

@@ -232,7 +232,8 @@ namespace DASY.UI.Blocks
             {
                 return;
             }
-            bool modified = false;
+            // A removed row is a change as well, which a count that differs shows.
+            bool modified = block.Parameters.Count != parametersListView.Items.Count;
             // The block's list is rebuilt from the rows, so parameters end up in the list view's
             // order.
             block.Parameters.Clear();

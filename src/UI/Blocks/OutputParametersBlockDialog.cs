@@ -122,7 +122,8 @@ namespace DASY.UI.Blocks
 				return;
 			}
 
-			bool modified = false;
+			// A removed row is a change as well, which a count that differs shows.
+			bool modified = this.block.Parameters.Count != this.parametersListView.Items.Count;
 			// The list is rebuilt from the rows; parameters whose rows are gone are dropped and
 			// the rest follow the list view's sorted order.
 			this.block.Parameters.Clear();

@@ -8,7 +8,7 @@ namespace DASY.UI.Controls
 	internal class CommandLink : Button
 	{
 		/// <summary>Command link BM message type.</summary>
-		private const uint BCM_SETNOTE = 0x1601;
+		private const uint BCM_SETNOTE = 0x1609;
 
 		/// <summary>Command link style.</summary>
 		private const int BS_COMMANDLINK = 0xE;

@@ -135,7 +135,7 @@ namespace DASY.UI.Controls
                 return;
             // Connections are removed first. The per-block loop then handles only wires to
             // unselected blocks: a wire whose other end is already loose is removed, otherwise
-            // only this end is detached.
+            // only this end, the begin or the end of the wire, is detached.
             foreach (var connection in selectedConnections)
                 model.Connections.Remove(connection);
             foreach (var block in selectedBlocks)
@@ -145,8 +145,10 @@ namespace DASY.UI.Controls
                 {
                     var conn = model.GetConnection(parameter);
                     if (conn == null) continue;
-                    if (conn.BeginParameter == null)
+                    if ((conn.BeginParameter == parameter ? conn.EndParameter : conn.BeginParameter) == null)
                         model.Connections.Remove(conn);
+                    else if (conn.BeginParameter == parameter)
+                        conn.SetBegin(null, null);
                     else
                         conn.SetEnd(null, null);
                 }
@@ -154,8 +156,10 @@ namespace DASY.UI.Controls
                 {
                     var conn = model.GetConnection(parameter);
                     if (conn == null) continue;
-                    if (conn.EndParameter == null)
+                    if ((conn.EndParameter == parameter ? conn.BeginParameter : conn.EndParameter) == null)
                         model.Connections.Remove(conn);
+                    else if (conn.EndParameter == parameter)
+                        conn.SetEnd(null, null);
                     else
                         conn.SetBegin(null, null);
                 }
@@ -175,6 +179,7 @@ namespace DASY.UI.Controls
             // two independent groups.
             clipboardData = CopyBlocks(clipboardData.Blocks, clipboardData.Connections);
             var cursorPosition = PointToClient(Cursor.Position);
+            cursorPosition.Offset(-AutoScrollPosition.X, -AutoScrollPosition.Y);
             // Calculate the minimum X and Y coordinates amongst the blocks to paste
             var xMin = clipboardData.Blocks.Min(b => b.Location.X);
             var yMin = clipboardData.Blocks.Min(b => b.Location.Y);
@@ -184,8 +189,7 @@ namespace DASY.UI.Controls
             // Set the ParentModel to the blocks that are being pasted
             foreach (var block in clipboardData.Blocks)
             {
-                // The cursor position is in client space and is used without subtracting
-                // AutoScrollPosition.
+                // The cursor position was moved from client space into model space above.
                 block.Location = new Point(block.Location.X + offsetX, block.Location.Y + offsetY);
                 block.ParentModel = Model;
             }
@@ -232,7 +236,7 @@ namespace DASY.UI.Controls
                     var drgpoint = new Point(drgevent.X, drgevent.Y);
                     var point = PointToClient(drgpoint);
                     Size size = block.Size;
-                    point.Offset(-size.Width/2, -block.Size.Height/2);
+                    point.Offset(-size.Width/2 - AutoScrollPosition.X, -block.Size.Height/2 - AutoScrollPosition.Y);
                     block.Location = point;
                     Refresh();
                     model.Modified = true;
@@ -457,7 +461,7 @@ namespace DASY.UI.Controls
             // reachable.
             UpdateSize();
             base.OnPaint(e);
-            var graphics = CreateGraphics();
+            var graphics = e.Graphics;
             foreach (var connection in model.Connections)
             {
                 var points = connection.Points.Select(p => new Point(p.X + AutoScrollPosition.X,
@@ -524,7 +528,6 @@ namespace DASY.UI.Controls
                                               Math.Abs(selectingBlocksRect.Width),
                                               Math.Abs(selectingBlocksRect.Height));
             }
-            graphics.Dispose();
         }
 
         /// <summary>
@@ -1163,9 +1166,9 @@ namespace DASY.UI.Controls
             {
                 foreach (var block in model.Blocks)
                 {
-                    var rect = new Rectangle(block.Location, block.Size);
-                    // The drag rectangle is in client coordinates, while block locations are not
-                    // adjusted for scrolling.
+                    // The drag rectangle is in client coordinates, so the block is moved there
+                    // from model space.
+                    var rect = new Rectangle(block.Location + new Size(AutoScrollPosition), block.Size);
                     int X = selectingBlocksRect.X +
                             ((selectingBlocksRect.Width > 0) ? 0 : selectingBlocksRect.Width);
                     int Y = selectingBlocksRect.Y +

@@ -186,8 +186,8 @@ namespace DASY.UI.Controls
             string textSubIdList);
         
         /// <summary>
-        /// Returns the column whose right edge is at or beyond x, or -1 past the last column;
-        /// horizontal scroll offset is not taken into account.
+        /// Returns the column whose right edge is at or beyond x, or -1 past the last column; x is
+        /// measured from the left edge of the rows, so the caller removes the horizontal scroll.
         /// </summary>
         private int GetColumnAt(int x)
         {
@@ -232,8 +232,7 @@ namespace DASY.UI.Controls
 
         /// <summary>
         /// Commits or discards the edit, then restores the form's accept/cancel buttons taken away
-        /// while editing. Also runs on scroll when no editor is open, so every step tolerates that
-        /// state.
+        /// while editing.
         /// </summary>
         private void OnFieldLostFocus(object sender, EventArgs e)
         {
@@ -242,6 +241,11 @@ namespace DASY.UI.Controls
                 if (this.editInPlaceItem != null)
                 {
                     var newValue = this.editInPlaceControl.Text;
+                    // A drop-down list left without a choice keeps the cell's value.
+                    if (this.editInPlaceControl is ComboBox comboBox && comboBox.SelectedIndex == -1)
+                    {
+                        this.cancelFieldEdit = true;
+                    }
                     // Handlers may cancel the edit or replace the new value; the original value is
                     // still in the sub-item here.
                     if (this.AfterFieldEdit != null && !this.cancelFieldEdit)
@@ -295,8 +299,7 @@ namespace DASY.UI.Controls
                 return;
             }
 
-            // The editor is placed on the row of the first selected item, while the edited item is
-            // the one under the cursor.
+            // The edited item is the one under the cursor, and the editor is placed on its row.
             if (this.SelectedItems.Count == 0)
             {
                 return;
@@ -315,7 +318,7 @@ namespace DASY.UI.Controls
                 return;
             }
 
-            this.column = this.GetColumnAt(e.X);
+            this.column = this.GetColumnAt(e.X - listViewItem.Bounds.Left);
             if (this.column == -1 || listViewItem.SubItems.Count <= this.column)
             {
                 return;
@@ -325,7 +328,7 @@ namespace DASY.UI.Controls
             // Overlay controls are added to the form, so positions are converted to form
             // coordinates.
             var listViewPoint = form.PointToClient(this.Parent.PointToScreen(this.Location));
-            var rect = this.GetItemRect(this.SelectedIndices[0]);
+            var rect = this.GetItemRect(listViewItem.Index);
             
             int a = 0;
             foreach (ColumnHeader current in this.Columns.Cast<ColumnHeader>().Where((c) => c.Index < this.column))
@@ -336,7 +339,7 @@ namespace DASY.UI.Controls
             // Small offset so the editor lines up with the cell text.
             a += 2;
 
-            Point location = new Point(a + listViewPoint.X, rect.Top + listViewPoint.Y);
+            Point location = new Point(a + rect.Left + listViewPoint.X, rect.Top + listViewPoint.Y);
             var size = new Size(this.Columns[this.column].Width, rect.Height);
 
             FieldType fieldType;
@@ -376,7 +379,10 @@ namespace DASY.UI.Controls
 
         private void OnScroll()
         {
-            this.OnFieldLostFocus(this, EventArgs.Empty);
+            if (this.editInPlaceControl != null)
+            {
+                this.OnFieldLostFocus(this, EventArgs.Empty);
+            }
             if (this.Scroll != null)
             {
                 this.Scroll(this, EventArgs.Empty);
@@ -508,8 +514,9 @@ namespace DASY.UI.Controls
 
                 int result;
 
-                string stringX = ((ListViewItem)x).SubItems[this.Column].Text;
-                string stringY = ((ListViewItem)y).SubItems[this.Column].Text;
+                // A row without this column's sub-item sorts as an empty text.
+                string stringX = ((ListViewItem)x).SubItems.Count > this.Column ? ((ListViewItem)x).SubItems[this.Column].Text : string.Empty;
+                string stringY = ((ListViewItem)y).SubItems.Count > this.Column ? ((ListViewItem)y).SubItems[this.Column].Text : string.Empty;
 
                 double valueX;
                 bool numberX = double.TryParse(stringX, out valueX);

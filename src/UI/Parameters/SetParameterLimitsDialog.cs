@@ -28,14 +28,15 @@ namespace DASY.UI.Parameters
 
         /// <summary>
         /// Returns 0 when the text does not parse, so an invalid entry reads the same as a real
-        /// zero. The OK handler re-parses the text itself while limits are on.
+        /// zero. The OK handler re-parses the text itself while limits are on. The texts are
+        /// written and read in the invariant culture.
         /// </summary>
         public double MaxValue
         {
             get
             {
                 double val;
-                return double.TryParse(this.maxTextBox.Text, out val) ? val : 0;
+                return double.TryParse(this.maxTextBox.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out val) ? val : 0;
             }
             set { this.maxTextBox.Text = value.ToString(CultureInfo.InvariantCulture); }
         }
@@ -45,7 +46,7 @@ namespace DASY.UI.Parameters
             get
             {
                 double val;
-                return double.TryParse(this.minTextBox.Text, out val) ? val : 0;
+                return double.TryParse(this.minTextBox.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out val) ? val : 0;
             }
             set { this.minTextBox.Text = value.ToString(CultureInfo.InvariantCulture); }
         }
@@ -83,7 +84,7 @@ namespace DASY.UI.Parameters
             if (this.HasLimits)
             {
                 double min;
-                if (!double.TryParse(this.minTextBox.Text, out min))
+                if (!double.TryParse(this.minTextBox.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out min))
                 {
                     Global.Error("Min value", "Minimum value is not a number.", false);
                     this.minTextBox.Select();
@@ -91,7 +92,7 @@ namespace DASY.UI.Parameters
                 }
 
                 double max;
-                if (!double.TryParse(this.maxTextBox.Text, out max))
+                if (!double.TryParse(this.maxTextBox.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out max))
                 {
                     Global.Error("Max value", "Maximum value is not a number.", false);
                     this.maxTextBox.Select();
