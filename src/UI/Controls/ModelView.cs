@@ -134,34 +134,23 @@ namespace DASY.UI.Controls
             if (!Global.YesNoQuestion("Delete blocks", "Are you sure you want to delete " + deleteMsg + "?"))
                 return;
             // Connections are removed first. The per-block loop then handles only wires to
-            // unselected blocks: a wire whose other end is already loose is removed, otherwise
-            // only this end, the begin or the end of the wire, is detached.
+            // unselected blocks: this port's own end of the wire, begin or end, is detached, and a
+            // wire whose other end is loose as well is removed.
             foreach (var connection in selectedConnections)
                 model.Connections.Remove(connection);
             foreach (var block in selectedBlocks)
             {
                 model.Blocks.Remove(block);
-                foreach (var parameter in block.LeftParameters)
+                foreach (var parameter in block.LeftParameters.Concat(block.RightParameters))
                 {
                     var conn = model.GetConnection(parameter);
                     if (conn == null) continue;
-                    if ((conn.BeginParameter == parameter ? conn.EndParameter : conn.BeginParameter) == null)
-                        model.Connections.Remove(conn);
-                    else if (conn.BeginParameter == parameter)
+                    if (conn.BeginParameter == parameter)
                         conn.SetBegin(null, null);
                     else
                         conn.SetEnd(null, null);
-                }
-                foreach (var parameter in block.RightParameters)
-                {
-                    var conn = model.GetConnection(parameter);
-                    if (conn == null) continue;
-                    if ((conn.EndParameter == parameter ? conn.BeginParameter : conn.EndParameter) == null)
+                    if (conn.BeginParameter == null && conn.EndParameter == null)
                         model.Connections.Remove(conn);
-                    else if (conn.EndParameter == parameter)
-                        conn.SetEnd(null, null);
-                    else
-                        conn.SetBegin(null, null);
                 }
             }
             model.Modified = true;
