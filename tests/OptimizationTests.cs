@@ -89,7 +89,7 @@ namespace DASY.Tests
         }
 
         [Fact]
-        public void AnOddPopulationWhoseObjectivesAllAgreeIsBredWithItsArchives()
+        public void AnOddPopulationThatAgreesOnItsObjectiveIsBredWithItsArchives()
         {
             using (MainForm form = Ui.NewMainForm())
             {
@@ -97,7 +97,8 @@ namespace DASY.Tests
                 ComponentBlock a = Ui.Component(view, 100, 100, "y = 2*x + 1", "y");
                 ComponentBlock b = Ui.Component(view, 300, 200, "z = u - 1", "z");
                 ModelViewTests.Wire(view, a, a.LeftParameters[0], b.LeftParameters[0]);
-                // Equal limits give every solution the same x, and so the same objective u = x.
+                // Equal limits give every solution the same x, and so the same objective u = x. Only u is
+                // taken: y and z come from the solver and differ in their last digits.
                 a.LeftParameters[0].HasLimits = true;
                 int points = 0;
                 Ui.Modal(() =>
@@ -118,7 +119,7 @@ namespace DASY.Tests
                         {
                             parameter.Checked = parameter.Text == "x";
                         }
-                        foreach (ListViewItem objective in parameters.Items.Cast<ListViewItem>().Where(i => i.Text != "x").ToList())
+                        foreach (ListViewItem objective in parameters.Items.Cast<ListViewItem>().Where(i => i.Text == "u").ToList())
                         {
                             Ui.Call(dialog, "optimizationObjectivesListView_DragDrop", null, new DragEventArgs(new DataObject(objective), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move));
                         }
