@@ -7,10 +7,9 @@ namespace DASY.Optimization.GeneticAlgorithm
   internal class Genome
   {
     /// <summary>
-    /// pow2 follows the bitsPerGene of the latest genome created, so the genomes of one run are
-    /// assumed to use that same bitsPerGene.
+    /// The number of values a gene can hold, from this genome's own bitsPerGene.
     /// </summary>
-    private static int pow2;
+    private readonly int pow2;
     private static int solutionsNum;
 
     private readonly int bitsPerGene;
@@ -26,10 +25,7 @@ namespace DASY.Optimization.GeneticAlgorithm
       this.Genes = new bool[bitsPerGene * numberOfGenes];
       this.Objectives = null;
 
-      if (pow2 != 1 << bitsPerGene)
-      {
-        pow2 = 1 << bitsPerGene;
-      }
+      this.pow2 = 1 << bitsPerGene;
     }
 
     public double Fitness { get; set; }
@@ -58,7 +54,7 @@ namespace DASY.Optimization.GeneticAlgorithm
         double max = variables[i].MaxValue;
         // With 3 bits, [true,false,true] gives 5, and for min 0 and max 8 the value is 0 + 5*(8/8)
         // = 5. The top code 7 gives 7, so max itself is never produced.
-        doubles[i] = min + tempBytes[0] * ((max - min) / pow2);
+        doubles[i] = min + tempBytes[0] * ((max - min) / this.pow2);
       }
 
       return doubles;
