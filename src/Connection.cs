@@ -583,10 +583,10 @@ namespace DASY
 
         public XElement ToXml()
         {
-            var block = new XElement("Connection");
+            var connectionElement = new XElement("Connection");
 
             if (BeginBlock != null && BeginParameter != null)
-                block.Add(
+                connectionElement.Add(
                     new XElement("Begin",
                         new XElement("Block", 
                             new XAttribute("Name", BeginBlock.Name),
@@ -600,7 +600,7 @@ namespace DASY
                 );
             
             if (EndBlock != null && EndParameter != null)
-                block.Add(
+                connectionElement.Add(
                     new XElement("End",
                         new XElement("Block", 
                             new XAttribute("Name", EndBlock.Name),
@@ -615,9 +615,9 @@ namespace DASY
 
             var xmlPoints = new XElement("Points");
             Points.ForEach(p => xmlPoints.Add(p.ToXml()));
-            block.Add(xmlPoints);
+            connectionElement.Add(xmlPoints);
 
-            return block;
+            return connectionElement;
         }
 
         public void UpdateEndPoitns()

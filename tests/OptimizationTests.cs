@@ -49,7 +49,7 @@ namespace DASY.Tests
                             ListView options = Ui.Get<ListView>(dialog, "optionsListView");
                             foreach ((int option, string value) in new[] { (2, "20"), (3, "10") })
                             {
-                                Ui.Call(dialog, "parametersListView_AfterFieldEdit", null, new AfterFieldEditEventArgs(options.Items[option], 1, MyListView.FieldType.TextBox, null, "", value));
+                                Ui.Call(dialog, "optionsListView_AfterFieldEdit", null, new AfterFieldEditEventArgs(options.Items[option], 1, MyListView.FieldType.TextBox, null, "", value));
                             }
 
                             // A variable without limits is refused.
@@ -124,8 +124,8 @@ namespace DASY.Tests
                             Ui.Call(dialog, "optimizationObjectivesListView_DragDrop", null, new DragEventArgs(new DataObject(objective), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move));
                         }
                         ListView options = Ui.Get<ListView>(dialog, "optionsListView");
-                        Ui.Call(dialog, "parametersListView_AfterFieldEdit", null, new AfterFieldEditEventArgs(options.Items[2], 1, MyListView.FieldType.TextBox, null, "", "5"));
-                        Ui.Call(dialog, "parametersListView_AfterFieldEdit", null, new AfterFieldEditEventArgs(options.Items[3], 1, MyListView.FieldType.TextBox, null, "", "3"));
+                        Ui.Call(dialog, "optionsListView_AfterFieldEdit", null, new AfterFieldEditEventArgs(options.Items[2], 1, MyListView.FieldType.TextBox, null, "", "5"));
+                        Ui.Call(dialog, "optionsListView_AfterFieldEdit", null, new AfterFieldEditEventArgs(options.Items[3], 1, MyListView.FieldType.TextBox, null, "", "3"));
                         Ui.Call(dialog, "startButton_Click", null, EventArgs.Empty);
                     }
                     else if (window is XYPlotForm plot)

@@ -610,10 +610,10 @@ namespace DASY.Blocks
 
             Size nameSize = MeasureString(Name, nameFont, BlockStringFactor, graphics);
 
-            // Despite the name, these are horizontal margins: PortsMinMargin is reserved beside
-            // the rectangle on each side that has ports, for the chevrons.
-            int leftParametersHeight = LeftParametersToShow.Any() ? PortsMinMargin : 0;
-            int rightParametersHeight = RightParametersToShow.Any() ? PortsMinMargin : 0;
+            // PortsMinMargin is reserved beside the rectangle on each side that has ports, for the
+            // chevrons.
+            int leftPortsMargin = LeftParametersToShow.Any() ? PortsMinMargin : 0;
+            int rightPortsMargin = RightParametersToShow.Any() ? PortsMinMargin : 0;
 
             // Concat with 0 makes Max return 0 instead of throwing when no parameters are shown.
             leftParametersWidth = LeftParametersToShow.Select(p => MeasureString(p.Name, leftParameterFont, PortStringFactor, graphics)).Select(s => s.Width).Concat(new[] { 0 }).Max();
@@ -635,7 +635,7 @@ namespace DASY.Blocks
             int portsMinHeight = Math.Max(leftMinHeight, rightMinHeight);
 
             rectangle = new Rectangle();
-            rectangle.X = leftParametersHeight;
+            rectangle.X = leftPortsMargin;
             // The width is at least 40 and otherwise fits the padded text, both label columns and
             // the two borders.
             rectangle.Width = Math.Max(MinWidth, textSize.Width + leftParametersWidth + rightParametersWidth + BorderWidth * 2);
@@ -644,12 +644,12 @@ namespace DASY.Blocks
             // If half of the name is wider than half of the rectangle plus the left margin, the
             // rectangle is shifted right so the name stays centred under it. For example, a name
             // 100 wide, a rectangle 40 wide and a margin of 10 gives 50 > 30, so X becomes 30.
-            if (nameSize.Width / 2 > rectangle.Width / 2 + leftParametersHeight)
-                rectangle.X += nameSize.Width / 2 - (rectangle.Width / 2 + leftParametersHeight);
+            if (nameSize.Width / 2 > rectangle.Width / 2 + leftPortsMargin)
+                rectangle.X += nameSize.Width / 2 - (rectangle.Width / 2 + leftPortsMargin);
 
             Size blockSize = new Size();
             // The total width is the wider of name and box on each side of the shared centre line.
-            blockSize.Width = Math.Max(nameSize.Width / 2, rectangle.Width / 2 + leftParametersHeight) + Math.Max(nameSize.Width / 2, rectangle.Width / 2 + rightParametersHeight);
+            blockSize.Width = Math.Max(nameSize.Width / 2, rectangle.Width / 2 + leftPortsMargin) + Math.Max(nameSize.Width / 2, rectangle.Width / 2 + rightPortsMargin);
             blockSize.Height = rectangle.Height + nameSize.Height;
 
             Size = blockSize;

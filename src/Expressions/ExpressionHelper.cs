@@ -50,16 +50,15 @@ namespace DASY.Expressions
             simplifiedExpressions = new List<Expression>(expressions.Select(e => e.Clone()));
             restoreExpressions = new List<Expression>();
 
-            bool changed = false;
+            bool finished = false;
 
             // The loop keeps going while a pass removed an equation; a pass that finds nothing to
-            // substitute leaves changed true and ends it.
-            while (!changed)
+            // substitute leaves finished true and ends it.
+            while (!finished)
             {
-                // We'll change the code by default. We will set it to false in the foreach loop.
-                // This way, if we don't modify the loop (because we've made no changes, we'll
-                // terminate the while loop.
-                changed = true;
+                // A pass is finished unless the foreach loop makes a substitution and sets this to
+                // false, which starts another pass.
+                finished = true;
 
                 // Removing from simplifiedExpressions while enumerating it would invalidate the
                 // enumerator, which is why every successful substitution breaks out and starts a
@@ -140,7 +139,7 @@ namespace DASY.Expressions
                             restoreExpressions.AddRange(restoreExps);
 
                             // Restart the loop.
-                            changed = false;
+                            finished = false;
                             break;
                         }
                     }

@@ -21,7 +21,7 @@ namespace DASY.Solver
         /// </summary>
         static Parameter solutionError;
 
-        List<Parameter> knownParameters;
+        List<Parameter> solutionParameters;
 
         List<Expression> restoreExpressions;
 
@@ -124,7 +124,7 @@ namespace DASY.Solver
         {
             // Runs before the values are read, so the recorded row reflects the restore
             // expressions.
-            ExpressionHelper.RestoreExpressions(this.knownParameters, this.restoreExpressions);
+            ExpressionHelper.RestoreExpressions(this.solutionParameters, this.restoreExpressions);
 
             var errors = Parameters[solutionError];
             errors.Add(error);
@@ -145,11 +145,11 @@ namespace DASY.Solver
 
         bool NewSolution(bool silent = false)
         {
-            // Despite the name, this holds every parameter of the solution expressions, known or
-            // not. Variables keeps only the unknown ones.
-            this.knownParameters = new List<Parameter>();
-            this.Expressions.ForEach(ex => this.knownParameters.AddRange(ex.GetParameters()));
-            this.knownParameters = this.knownParameters.Distinct().ToList();
+            // Every parameter of the solution expressions, known or not. Variables keeps only the
+            // unknown ones.
+            this.solutionParameters = new List<Parameter>();
+            this.Expressions.ForEach(ex => this.solutionParameters.AddRange(ex.GetParameters()));
+            this.solutionParameters = this.solutionParameters.Distinct().ToList();
 
             var restoreParameters = new List<Parameter>();
             this.restoreExpressions.ForEach(ex => restoreParameters.AddRange(ex.GetParameters()));
@@ -159,12 +159,12 @@ namespace DASY.Solver
             this.Parameters.Add(solutionError, new List<double>());
             // Only unknowns are tracked, including those that appear only in restore expressions.
             // Distinct is required because Dictionary.Add throws on a duplicate key.
-            foreach (var p in this.knownParameters.Concat(restoreParameters).Distinct().Where(p => !p.IsKnown))
+            foreach (var p in this.solutionParameters.Concat(restoreParameters).Distinct().Where(p => !p.IsKnown))
             {
                 this.Parameters.Add(p, new List<double>());
             }
 
-            this.Variables = this.knownParameters.Where(p => !p.IsKnown).ToList();
+            this.Variables = this.solutionParameters.Where(p => !p.IsKnown).ToList();
             // Seeds row 0 with the starting values and a placeholder error of 0.
             this.StoreParameterValues(0);
 
@@ -172,7 +172,7 @@ namespace DASY.Solver
 
             // Applied again after Solve, so the final values reflect the restore expressions even
             // if Solve stored nothing.
-            ExpressionHelper.RestoreExpressions(this.knownParameters, this.restoreExpressions);
+            ExpressionHelper.RestoreExpressions(this.solutionParameters, this.restoreExpressions);
 
             var showPlot = false;
             // This dialog is shown even when silent is true.

@@ -178,7 +178,7 @@ namespace DASY.Optimization.GeneticAlgorithm
 
         private Genome CreateRandomGenome()
         {
-            var exps = new Genome(Variables.Count, BitsPerGene);
+            var genome = new Genome(Variables.Count, BitsPerGene);
 
             var val = new int[1];
             var bit = new bool[32]; // For calculation purpose
@@ -190,10 +190,10 @@ namespace DASY.Optimization.GeneticAlgorithm
                 val[0] = (int)(Random.NextDouble() * pow2);
                 var ba = new BitArray(val);
                 ba.CopyTo(bit, 0);
-                Array.Copy(bit, 0, exps.Genes, i * BitsPerGene, BitsPerGene);
+                Array.Copy(bit, 0, genome.Genes, i * BitsPerGene, BitsPerGene);
             }
 
-            return exps;
+            return genome;
         }
 
         /// <summary>

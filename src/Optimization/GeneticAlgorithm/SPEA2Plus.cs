@@ -609,7 +609,7 @@ namespace DASY.Optimization.GeneticAlgorithm
             {
                 var genome1 = solutions[index];
 
-                var dominates = new List<int>();
+                var dominatedBy = new List<int>();
                 var strength = 0;
 
                 for (var index2 = 0; index2 < solutions.Count; index2++)
@@ -621,23 +621,21 @@ namespace DASY.Optimization.GeneticAlgorithm
                         continue;
                     }
 
-                    // Note the naming: the list filled below collects indexes of solutions that
-                    // dominate genome1, despite its name.
-                    var doesIt = Dominates(genome1, genome2);
+                    var dominance = Dominates(genome1, genome2);
 
-                    if (doesIt == 1)
+                    if (dominance == 1)
                     {
                         // dominates genome2
                         strength++;
                     }
-                    else if (doesIt == -1)
+                    else if (dominance == -1)
                     {
                         // dominated by genome2
-                        dominates.Add(index2);
+                        dominatedBy.Add(index2);
                     }
                 }
                 
-                dominatedByIndexes[index] = dominates;
+                dominatedByIndexes[index] = dominatedBy;
                 strengths[index] = strength;
             }
 

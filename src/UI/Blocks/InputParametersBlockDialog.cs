@@ -194,11 +194,11 @@ namespace DASY.UI.Blocks
         {
             string name = null;
             int index = 1;
-            bool ready = true;
-            while (ready)
+            bool taken = true;
+            while (taken)
             {
                 name = string.Format("p{0}", index++);
-                ready = parametersListView.Items.Cast<ListViewItem>().Select(lvi => lvi.Text.ToUpper()).Contains(name.ToUpper());
+                taken = parametersListView.Items.Cast<ListViewItem>().Select(lvi => lvi.Text.ToUpper()).Contains(name.ToUpper());
             }
             return name;
         }

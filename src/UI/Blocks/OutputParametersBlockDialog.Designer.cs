@@ -139,7 +139,7 @@ namespace DASY.UI.Blocks
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Output Parameters";
-            this.Resize += new System.EventHandler(this.InputParametersBlockDialog_Resize);
+            this.Resize += new System.EventHandler(this.OutputParametersBlockDialog_Resize);
             this.contextMenuStrip.ResumeLayout(false);
             this.ResumeLayout(false);
 

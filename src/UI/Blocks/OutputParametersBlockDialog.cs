@@ -81,7 +81,7 @@ namespace DASY.UI.Blocks
 		/// <summary>Resize columns of the list view proportionally.</summary>
 		/// <param name="sender">Form</param>
 		/// <param name="e">Event data</param>
-		private void InputParametersBlockDialog_Resize(object sender, EventArgs e)
+		private void OutputParametersBlockDialog_Resize(object sender, EventArgs e)
 		{
 			// The description column fills the remaining width; the constant 32 leaves room for
 			// the border and scroll bar. A narrow form can make this width negative.

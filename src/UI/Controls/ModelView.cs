@@ -590,11 +590,10 @@ namespace DASY.UI.Controls
             selectedConnections.ForEach(c => model.Connections.Remove(c));
             selectedConnections.Clear();
 
-            // Despite the names, boundaryBlocks maps left (input) parameters and
-            // boundaryLeftBlocks maps right (output) parameters. Each maps a parameter not wired
-            // inside the selection to its owning block. Add throws if a parameter appears twice.
-            var boundaryBlocks = new Dictionary<Parameter, Block>();
-            var boundaryLeftBlocks = new Dictionary<Parameter, Block>();
+            // Each maps a left (input) or right (output) parameter not wired inside the selection
+            // to its owning block. Add throws if a parameter appears twice.
+            var boundaryLeftParameters = new Dictionary<Parameter, Block>();
+            var boundaryRightParameters = new Dictionary<Parameter, Block>();
 
             foreach (var block in submodel.Blocks)
             {
@@ -602,33 +601,33 @@ namespace DASY.UI.Controls
                 {
                     if (submodel.Connections.All(c => c.BeginParameter != p && c.EndParameter != p))
                     {
-                        boundaryBlocks.Add(p, block);
+                        boundaryLeftParameters.Add(p, block);
                     }
                 }
                 foreach (var p in block.RightParametersToShow)
                 {
                     if (submodel.Connections.All(c => c.BeginParameter != p && c.EndParameter != p))
                     {
-                        boundaryLeftBlocks.Add(p, block);
+                        boundaryRightParameters.Add(p, block);
                     }
                 }
             }
 
-            var connectionNamedParameters = new Dictionary<Parameter, Connection>();
+            var connectionNamedLeftParameters = new Dictionary<Parameter, Connection>();
 
             // Finds the outer connection, if any, that still touches each boundary parameter, so
             // it can be re-attached to the new submodel block.
-            foreach (var k in boundaryBlocks.Keys)
+            foreach (var k in boundaryLeftParameters.Keys)
             {
                 var parentConnection = model.Connections.FirstOrDefault(c => c.BeginParameter == k || c.EndParameter == k);
 
                 if (parentConnection != null)
-                    connectionNamedParameters.Add(k, parentConnection);
+                    connectionNamedLeftParameters.Add(k, parentConnection);
             }
 
             var connectionNamedRightParameters = new Dictionary<Parameter, Connection>();
 
-            foreach (var k in boundaryLeftBlocks.Keys)
+            foreach (var k in boundaryRightParameters.Keys)
             {
                 var parentConnection = model.Connections.FirstOrDefault(c => c.BeginParameter == k || c.EndParameter == k);
 
@@ -668,7 +667,7 @@ namespace DASY.UI.Controls
             submodel.Connections.ForEach(c => c.Points.ForEach(p => p.Offset(diffX, diffY)));
 
             var inputBlock = new InputParametersBlock() { ParentModel = submodel };
-            foreach (var b in boundaryBlocks)
+            foreach (var b in boundaryLeftParameters)
             {
                 var parameterCopy = b.Key.Copy();
                 // Suffixes clashing names as name_1, name_2, and so on, so the input and output
@@ -687,13 +686,13 @@ namespace DASY.UI.Controls
 
                 // Only boundary ports that were wired in the parent become ports on the substitute
                 // block. Unwired ones get only an inner input or output port.
-                if (connectionNamedParameters.Keys.Contains(b.Key))
+                if (connectionNamedLeftParameters.Keys.Contains(b.Key))
                 {
                     var parameterLeftCopy = parameterCopy.Copy();
                     parameterLeftCopy.Block = substitutionBlock;
                     substitutionBlock.LeftParameters.Add(parameterLeftCopy);
 
-                    var parentConnection = connectionNamedParameters[b.Key];
+                    var parentConnection = connectionNamedLeftParameters[b.Key];
 
                     if (parentConnection.EndParameter == b.Key)
                     {
@@ -712,7 +711,7 @@ namespace DASY.UI.Controls
                 ParentModel = submodel,
             };
 
-            foreach (var b in boundaryLeftBlocks)
+            foreach (var b in boundaryRightParameters)
             {
                 var parameterCopy = b.Key.Copy();
                 parameterCopy.Name = GetUniqueParameterName(b.Key.Name, outputBlock.Parameters.Select(t => t.Name).ToList());

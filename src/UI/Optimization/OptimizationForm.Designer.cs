@@ -264,8 +264,8 @@ namespace DASY.UI.Optimization
       this.optionsListView.TabIndex = 19;
       this.optionsListView.UseCompatibleStateImageBehavior = false;
       this.optionsListView.View = System.Windows.Forms.View.Details;
-      this.optionsListView.AfterFieldEdit += new DASY.UI.Controls.MyListView.AfterFieldEditEventHandler( this.parametersListView_AfterFieldEdit );
-      this.optionsListView.BeforeFieldEdit += new DASY.UI.Controls.MyListView.BeforeFieldEditEventHandler( this.parametersListView_BeforeFieldEdit );
+      this.optionsListView.AfterFieldEdit += new DASY.UI.Controls.MyListView.AfterFieldEditEventHandler( this.optionsListView_AfterFieldEdit );
+      this.optionsListView.BeforeFieldEdit += new DASY.UI.Controls.MyListView.BeforeFieldEditEventHandler( this.optionsListView_BeforeFieldEdit );
       // 
       // optionColumnHeader
       // 

@@ -227,9 +227,9 @@ namespace DASY.UI.Optimization
     }
 
     /// <summary>
-    /// Wired to optionsListView, so the item tags are AlgorithmOption values.
+    /// The item tags are AlgorithmOption values.
     /// </summary>
-    private void parametersListView_AfterFieldEdit( object sender, AfterFieldEditEventArgs e )
+    private void optionsListView_AfterFieldEdit( object sender, AfterFieldEditEventArgs e )
     {
       if( e.Column == 1 )
       {
@@ -238,7 +238,7 @@ namespace DASY.UI.Optimization
       }
     }
 
-    private void parametersListView_BeforeFieldEdit( object sender, BeforeFieldEditEventArgs e )
+    private void optionsListView_BeforeFieldEdit( object sender, BeforeFieldEditEventArgs e )
     {
       if( e.Column != 1 )
       {
