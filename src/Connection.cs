@@ -620,7 +620,7 @@ namespace DASY
             return connectionElement;
         }
 
-        public void UpdateEndPoitns()
+        public void UpdateEndPoints()
         {
             var count = 1;
             if (BeginParameter != null)

@@ -71,7 +71,7 @@ namespace DASY.Expressions.Operations
             return new ExpressionResult { Value = operandResult1.Value * operandResult2.Value };
         }
 
-        private static ExpressionResult Substract(OperationExpression operation, ExpressionResult operandResult1, ExpressionResult operandResult2)
+        private static ExpressionResult Subtract(OperationExpression operation, ExpressionResult operandResult1, ExpressionResult operandResult2)
         {
             return new ExpressionResult { Value = operandResult1.Value - operandResult2.Value };
         }
@@ -81,7 +81,7 @@ namespace DASY.Expressions.Operations
         static OperationsFactory()
         {
             ListOfOperations.Add('+', new OperationInfo { Operation = '+', Execute = Add });
-            ListOfOperations.Add('-', new OperationInfo { Operation = '-', Execute = Substract });
+            ListOfOperations.Add('-', new OperationInfo { Operation = '-', Execute = Subtract });
             ListOfOperations.Add('*', new OperationInfo { Operation = '*', Execute = Multiply });
             ListOfOperations.Add('/', new OperationInfo { Operation = '/', Execute = Divide });
             ListOfOperations.Add('^', new OperationInfo { Operation = '^', Execute = Exponentiate });

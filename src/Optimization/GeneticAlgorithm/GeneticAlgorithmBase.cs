@@ -66,11 +66,11 @@ namespace DASY.Optimization.GeneticAlgorithm
         {
             // Turns the data into one array per objective, indexed by solution, so each objective
             // becomes its own data set in the plot.
-            var objecives = new List<double[]>();
+            var objectives = new List<double[]>();
             for (int i = 0; i < Objectives.Count; i++)
-                objecives.Add(solutions.Select(s => s.Objectives[i]).ToArray());
+                objectives.Add(solutions.Select(s => s.Objectives[i]).ToArray());
 
-            var dataSets = Objectives.Select((o, i) => new XYPlotForm.DataSet { Name = o.Parameter.Name, Points = objecives[i], PlotType = XYPlotForm.PlotType.Points } );
+            var dataSets = Objectives.Select((o, i) => new XYPlotForm.DataSet { Name = o.Parameter.Name, Points = objectives[i], PlotType = XYPlotForm.PlotType.Points } );
 
             // The form is created and shown on the main UI thread, and the call blocks the
             // optimization thread until it closes.

@@ -300,17 +300,17 @@ namespace DASY.Optimization.GeneticAlgorithm
                 .Select((g, i) => (genome1.Objectives[i] - genome2.Objectives[i]) * g.MinMax)        
                 .ToList();
 
-            var hasMInusDiff = diffs.Any(diff => diff < 0);
-            var hasPluseDiff = diffs.Any(diff => diff > 0);
+            var hasMinusDiff = diffs.Any(diff => diff < 0);
+            var hasPlusDiff = diffs.Any(diff => diff > 0);
 
             // genome1 dominates when it is no worse on every objective and strictly better on at
             // least one.
-            if (hasMInusDiff && diffs.All(diff => diff <= 0))
+            if (hasMinusDiff && diffs.All(diff => diff <= 0))
             {
                 return 1;
             }
 
-            if (hasPluseDiff && diffs.All(diff => diff >= 0))
+            if (hasPlusDiff && diffs.All(diff => diff >= 0))
             {
                 return -1;
             }

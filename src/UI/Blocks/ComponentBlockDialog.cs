@@ -30,7 +30,7 @@ namespace DASY.UI.Blocks
         private ColumnHeader leftDescriptionColumnHeader;
         private Label rightParametersLabel;
         private ColumnHeader rightNameColumnHeader;
-        private ColumnHeader rightUnitscolumnHeader;
+        private ColumnHeader rightUnitsColumnHeader;
         private ColumnHeader rightDescriptionColumnHeader;
         private MyListView leftParametersListView;
         private MyListView rightParametersListView;
@@ -398,7 +398,7 @@ namespace DASY.UI.Blocks
             leftDescriptionColumnHeader = new System.Windows.Forms.ColumnHeader();
             rightParametersListView = new MyListView();
             rightNameColumnHeader = new System.Windows.Forms.ColumnHeader();
-            rightUnitscolumnHeader = new System.Windows.Forms.ColumnHeader();
+            rightUnitsColumnHeader = new System.Windows.Forms.ColumnHeader();
             rightDescriptionColumnHeader = new System.Windows.Forms.ColumnHeader();
             tabControl1.SuspendLayout();
             parametersTabPage.SuspendLayout();
@@ -546,7 +546,7 @@ namespace DASY.UI.Blocks
             rightParametersListView.CheckBoxes = true;
             rightParametersListView.Columns.AddRange(new[] {
             rightNameColumnHeader,
-            rightUnitscolumnHeader,
+            rightUnitsColumnHeader,
             rightDescriptionColumnHeader});
             rightParametersListView.EditInPlace = true;
             rightParametersListView.FullRowSelect = true;
@@ -569,10 +569,10 @@ namespace DASY.UI.Blocks
             rightNameColumnHeader.Text = "Name";
             rightNameColumnHeader.Width = 80;
             // 
-            // rightUnitscolumnHeader
+            // rightUnitsColumnHeader
             // 
-            rightUnitscolumnHeader.Text = "Units";
-            rightUnitscolumnHeader.Width = 40;
+            rightUnitsColumnHeader.Text = "Units";
+            rightUnitsColumnHeader.Width = 40;
             // 
             // rightDescriptionColumnHeader
             // 

@@ -766,9 +766,9 @@ namespace DASY.UI.Controls
             submodel.Blocks.ForEach(b => b.UpdatePortsPositions());
             graphics.Dispose();
 
-            submodel.Connections.ForEach(c => c.UpdateEndPoitns());
+            submodel.Connections.ForEach(c => c.UpdateEndPoints());
             submodel.Connections.ForEach(c => c.Refresh());
-            model.Connections.ForEach(c => c.UpdateEndPoitns());
+            model.Connections.ForEach(c => c.UpdateEndPoints());
             model.Connections.ForEach(c => c.Refresh());
 
             Refresh();
