@@ -87,23 +87,23 @@ namespace DASY
         /// </summary>
         private int FindClosingParenthesis(string expression, int openParenthesisIndex)
         {
-            int ch = 0;
+            int depth = 0;
             for (int i = openParenthesisIndex + 1; i < expression.Length; i++)
             {
                 char c = expression[i];
                 if (c.Equals('('))
                 {
-                    ch++;
+                    depth++;
                     continue;
                 }
                 if (expression[i].Equals(')'))
                 {
-                    if (ch > 0)
+                    if (depth > 0)
                     {
-                        ch--;
+                        depth--;
                         continue;
                     }
-                    if (ch == 0)
+                    if (depth == 0)
                     {
                         return i;
                     }
@@ -133,8 +133,8 @@ namespace DASY
         private string GetArguments(string expression, int startIndex, int endIndex, out List<Expression> arguments)
         {
             arguments = new List<Expression>();
-            int c = 0;
-            string s = string.Empty;
+            int depth = 0;
+            string argument = string.Empty;
             // Splits the text between the parentheses at commas that are not nested inside inner
             // parentheses, and parses each argument on its own. An empty argument, as in "f(,x)",
             // reaches ParseExpression as an empty string and fails there.
@@ -143,30 +143,30 @@ namespace DASY
                 char ch = expression[i];
                 if (ch == '(')
                 {
-                    c++;
+                    depth++;
                 }
                 if (ch == ')')
                 {
-                    c--;
+                    depth--;
                 }
                 // The last character before the closing parenthesis is appended before parsing, so
                 // the final argument is not lost when no comma follows it.
-                if ((c == 0 && ch == ',') || i == endIndex - 1)
+                if ((depth == 0 && ch == ',') || i == endIndex - 1)
                 {
                     if (i == endIndex - 1)
                     {
-                        s += ch;
+                        argument += ch;
                     }
-                    Expression exp = ParseExpression(s);
+                    Expression exp = ParseExpression(argument);
                     if (exp == null)
                     {
                         return "Incorrect expression.";
                     }
                     arguments.Add(exp);
-                    s = string.Empty;
+                    argument = string.Empty;
                     continue;
                 }
-                s += ch;
+                argument += ch;
             }
 
             return null;
@@ -500,13 +500,13 @@ namespace DASY
             // placeholder, so the operator loop below only sees placeholders and operators.
             while ((pos = expression.IndexOf('(')) != -1)
             {
-                int fp = FindClosingParenthesis(expression, pos);
-                if (fp == -1)
+                int closingParenthesis = FindClosingParenthesis(expression, pos);
+                if (closingParenthesis == -1)
                 {
                     return "Parentheses mismatch.";
                 }
                 // "()" has no content to parse.
-                if (fp == pos + 1)
+                if (closingParenthesis == pos + 1)
                 {
                     return "Empty parentheses.";
                 }
@@ -516,7 +516,7 @@ namespace DASY
                 bool neg = pos == 1 && expression[0] == '-';
                                 
                 Expression subexp;
-                string error = Split(expression.Substring(pos + 1, fp - pos - 1), out subexp);
+                string error = Split(expression.Substring(pos + 1, closingParenthesis - pos - 1), out subexp);
                 if (!string.IsNullOrEmpty(error))
                 {
                     return error;
@@ -526,7 +526,7 @@ namespace DASY
                     pos--;
                 }
                 string repl = GetNextExpressionReplacement();
-                expression = expression.Remove(pos, fp - pos + 1);
+                expression = expression.Remove(pos, closingParenthesis - pos + 1);
                 expression = expression.Insert(pos, repl);
                 expressions.Add(repl, neg ? OperationsFactory.CreateOperation('*', new NumberExpression(-1), subexp) : subexp);
             }

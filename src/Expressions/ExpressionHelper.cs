@@ -201,12 +201,12 @@ namespace DASY.Expressions
                         continue;
                     }
 
-                    var sep = expression.GetParameters();
+                    var expressionParameters = expression.GetParameters();
 
                     // A binding is evaluated only when every parameter it uses is already known or
                     // restored earlier. If no binding qualifies in a pass, the rest can not be
                     // evaluated and the restoring stops.
-                    if (!sep.Any(p => !p.IsKnown && !knowns.Contains(p)))
+                    if (!expressionParameters.Any(p => !p.IsKnown && !knowns.Contains(p)))
                     {
                         var res = expression.Evaluate();
                         if (res.Error)

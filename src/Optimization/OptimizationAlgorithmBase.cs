@@ -18,10 +18,10 @@ namespace DASY.Optimization
         public static void NewOptimization(Model model)
         {
             // We use it just to call NewOptimization method. This call creates new object, though.
-            OptimizationAlgorithmBase t = new SPEA2Plus();
+            OptimizationAlgorithmBase algorithm = new SPEA2Plus();
             
-            t.Model = model;
-            t.NewOptimization();
+            algorithm.Model = model;
+            algorithm.NewOptimization();
         }
 
         public abstract string Name { get; }
@@ -74,10 +74,10 @@ namespace DASY.Optimization
                 // one can define others.
                 while ((undefinedParams = ModelHelper.GetUndefinedParameters().Where(p => !objectiveParameters.Contains(p)).ToList()).Count > 0)
                 {
-                    var whatAreYouUndefined = undefinedParams.First();
+                    var undefinedParameter = undefinedParams.First();
 
-                    whatAreYouUndefined.IsKnown = true;
-                    ModelHelper.ParametersData[whatAreYouUndefined].Checked = true;
+                    undefinedParameter.IsKnown = true;
+                    ModelHelper.ParametersData[undefinedParameter].Checked = true;
                     ModelHelper.UpdateDependentParameters();
                 }
 

@@ -36,25 +36,25 @@ namespace DASY.Optimization.GeneticAlgorithm
 
     public double[] GetVariableValues(IList<Parameter> variables)
     {
-      var tempBytes = new int[1];
+      var geneValue = new int[1];
       var tempBools = new bool[this.bitsPerGene];
       var doubles = new double[this.numberOfGenes];
 
       for (int i = 0; i < this.numberOfGenes; i++)
       {
-        // convert genes to bytes
+        // convert the gene's bits to an integer
         Array.Copy(this.Genes, i * this.bitsPerGene, tempBools, 0, this.bitsPerGene);
         var bools = new BitArray(tempBools);
         // The first bool becomes the least significant bit. One int holds the result, so a gene
         // must not exceed 32 bits.
-        bools.CopyTo(tempBytes, 0);
+        bools.CopyTo(geneValue, 0);
 
         // assign variable
         double min = variables[i].MinValue;
         double max = variables[i].MaxValue;
         // With 3 bits, [true,false,true] gives 5, and for min 0 and max 8 the value is 0 + 5*(8/8)
         // = 5. The top code 7 gives 7, so max itself is never produced.
-        doubles[i] = min + tempBytes[0] * ((max - min) / this.pow2);
+        doubles[i] = min + geneValue[0] * ((max - min) / this.pow2);
       }
 
       return doubles;

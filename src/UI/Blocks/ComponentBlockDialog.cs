@@ -179,16 +179,16 @@ namespace DASY.UI.Blocks
             // The parser is given the parameters currently in both lists, so names that are
             // already known resolve to the same Parameter objects.
             var parameters = new List<Parameter>();
-            var a = from lvi in leftParametersListView.Items.Cast<ListViewItem>()
-                    let p = lvi.Tag as Parameter
-                    where p != null
-                    select p;
-            var b = from lvi in rightParametersListView.Items.Cast<ListViewItem>()
-                    let p = lvi.Tag as Parameter
-                    where p != null
-                    select p;
-            parameters.AddRange(a);
-            parameters.AddRange(b);
+            var leftParameters = from lvi in leftParametersListView.Items.Cast<ListViewItem>()
+                                 let p = lvi.Tag as Parameter
+                                 where p != null
+                                 select p;
+            var rightParameters = from lvi in rightParametersListView.Items.Cast<ListViewItem>()
+                                  let p = lvi.Tag as Parameter
+                                  where p != null
+                                  select p;
+            parameters.AddRange(leftParameters);
+            parameters.AddRange(rightParameters);
 
             var parser = new Parser(parameters);
 
@@ -207,8 +207,8 @@ namespace DASY.UI.Blocks
             }
 
             List<Expression> simplifiedExpressions;
-            List<Expression> zeroExpressions;
-            if (!ExpressionHelper.SimplifyExpressions(unsimplifiedExpressions, out simplifiedExpressions, out zeroExpressions))
+            List<Expression> restoreExpressions;
+            if (!ExpressionHelper.SimplifyExpressions(unsimplifiedExpressions, out simplifiedExpressions, out restoreExpressions))
                 return null;
             if (simplifiedExpressions.Count == 0)
             {

@@ -330,16 +330,16 @@ namespace DASY.UI.Controls
             var listViewPoint = form.PointToClient(this.Parent.PointToScreen(this.Location));
             var rect = this.GetItemRect(listViewItem.Index);
             
-            int a = 0;
+            int columnLeft = 0;
             foreach (ColumnHeader current in this.Columns.Cast<ColumnHeader>().Where((c) => c.Index < this.column))
             {
-                a += current.Width;
+                columnLeft += current.Width;
             }
 
             // Small offset so the editor lines up with the cell text.
-            a += 2;
+            columnLeft += 2;
 
-            Point location = new Point(a + rect.Left + listViewPoint.X, rect.Top + listViewPoint.Y);
+            Point location = new Point(columnLeft + rect.Left + listViewPoint.X, rect.Top + listViewPoint.Y);
             var size = new Size(this.Columns[this.column].Width, rect.Height);
 
             FieldType fieldType;
@@ -528,7 +528,7 @@ namespace DASY.UI.Controls
                 if (!number)
                 {
                     // Стринговое со стринговым.
-                    int temp = 0;                                    
+                    int trailingDigits = 0;                                    
                     // Count trailing digits of x, e.g. "Component 12" gives 2, so names with equal
                     // prefixes sort by their numeric suffix (2 before 10).
                     for (int i = stringX.Length - 1; i >= 0; i--)
@@ -538,12 +538,12 @@ namespace DASY.UI.Controls
                             break;
                         }
 
-                        temp++;
+                        trailingDigits++;
                     }
 
-                    if (temp > 0)
+                    if (trailingDigits > 0)
                     {
-                        int posX = stringX.Length - temp;
+                        int posX = stringX.Length - trailingDigits;
                         // The same prefix length is used for y, so y's suffix must start where x's
                         // does.
                         if (stringX.Length > posX && stringY.Length > posX && string.CompareOrdinal(stringX.Substring(0, posX), stringY.Substring(0, posX)) == 0)
