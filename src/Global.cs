@@ -11,7 +11,7 @@ namespace DASY
     internal static class Global
     {
         /// <summary>
-        /// Values whose magnitude is below this count as zero in FormatNumber.
+        /// Values whose magnitude is below this count as zero.
         /// </summary>
         public const double ZeroAccuracy = 1e-10;
 

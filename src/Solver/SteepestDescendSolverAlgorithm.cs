@@ -70,7 +70,7 @@ namespace DASY.Solver
                 // Find normalized gradG.
                 var normGrad = Math.Sqrt(gradG.Select((d) => d * d).Sum()); // Euclidian norma of gradG
                 // A near-zero gradient means a stationary point; this ends without an error flag.
-                if (Math.Abs(normGrad) < 1e-10)
+                if (Math.Abs(normGrad) < Global.ZeroAccuracy)
                 {
                     result.Message = "Gradient is zero.";
                     return result;

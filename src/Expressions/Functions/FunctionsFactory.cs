@@ -160,12 +160,12 @@ namespace DASY.Expressions.Functions
             double tanArgNormalized = (argResults[0].Value % (2*Math.PI) + 2*Math.PI) % (2*Math.PI);
             ExpressionResult result = new ExpressionResult();
 
-            if (Math.Abs(tanArgNormalized - Math.PI/2) < 1e-10)
+            if (Math.Abs(tanArgNormalized - Math.PI/2) < Global.ZeroAccuracy)
             {
                 result.Error = true;
                 result.ErrorMessage = string.Format("Can not compute tan: argument {0} = pi/2 => tangent is infinity.", function.Arguments[0].Text);
             }
-            else if (Math.Abs(tanArgNormalized - 3*Math.PI/2) < 1e-10)
+            else if (Math.Abs(tanArgNormalized - 3*Math.PI/2) < Global.ZeroAccuracy)
             {
                 // 3*pi/2 is the same angle as -pi/2, which is the one the message names.
                 result.Error = true;

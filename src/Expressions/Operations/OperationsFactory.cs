@@ -31,7 +31,7 @@ namespace DASY.Expressions.Operations
 
             // Divisors whose magnitude is below 1e-10 count as zero. For example, 1 / 1e-11 is
             // reported as an error and not computed as 1e11.
-            if (Math.Abs(operandResult2.Value) < 1e-10)
+            if (Math.Abs(operandResult2.Value) < Global.ZeroAccuracy)
             {
                 result.Error = true;
                 result.ErrorMessage = string.Format("Devision by zero: {0} = 0.", operation.Operand2.Text);
@@ -52,7 +52,7 @@ namespace DASY.Expressions.Operations
             // from Math.Pow. For example, -8 ^ 0.5 is an error while -8 ^ 2 = 64 is computed. The
             // % 1 test allows a fraction of up to 1e-10, and a negative base then takes the
             // exponent rounded to an integer.
-            if (operandResult1.Value < 0 && Math.Abs(operandResult2.Value % 1) > 1e-10)
+            if (operandResult1.Value < 0 && Math.Abs(operandResult2.Value % 1) > Global.ZeroAccuracy)
             {
                 result.Error = true;
                 result.ErrorMessage = string.Format("Can not use real exponent with negative base: base {0} < 0, exponent {1} is not integer => {2} is not a real number.",

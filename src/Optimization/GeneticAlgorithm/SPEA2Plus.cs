@@ -434,7 +434,7 @@ namespace DASY.Optimization.GeneticAlgorithm
                         {
                             var diff = distances[remove][i].Value - distances[next][i].Value;
 
-                            if (Math.Abs(diff) < 1E-10)
+                            if (Math.Abs(diff) < Global.ZeroAccuracy)
                             {
                                 continue;
                             }
@@ -546,7 +546,7 @@ namespace DASY.Optimization.GeneticAlgorithm
                         {
                             var diff = distances[remove][i].Value - distances[next][i].Value;
 
-                            if (Math.Abs(diff) < 1E-10)
+                            if (Math.Abs(diff) < Global.ZeroAccuracy)
                             {
                                 continue;
                             }

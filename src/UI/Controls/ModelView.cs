@@ -707,7 +707,7 @@ namespace DASY.UI.Controls
 
             var outputBlock = new OutputParametersBlock
             {
-                Location = new Point(newRight + 50, newBottom),
+                Location = new Point(newRight + SubmodelBlock.Padding, newBottom),
                 ParentModel = submodel,
             };
 
