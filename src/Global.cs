@@ -219,10 +219,7 @@ namespace DASY
 
         public static string FormatNumber(double value)
         {
-            string formattedValue = 
-                Math.Abs(value - 0) < ZeroAccuracy
-                    ? "0" : value.ToString("G5");
-            return formattedValue;
+            return Math.Abs(value) < ZeroAccuracy ? "0" : value.ToString("G5");
         }
 
         public static Type GetBlockType(string type)
@@ -311,14 +308,12 @@ namespace DASY
 
         public static DialogResult YesNoCancelQuestion(string title, string text)
         {
-            DialogResult result = MessageBox.Show(text, title, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
-            return result;
+            return MessageBox.Show(text, title, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
         }
 
         public static bool YesNoQuestion(string title, string text)
         {
-            DialogResult result = MessageBox.Show(text, title, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-            return result == DialogResult.Yes;
+            return MessageBox.Show(text, title, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
         }
 
         private static string PrepareEntry(string text)

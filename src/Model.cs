@@ -364,7 +364,7 @@ namespace DASY
 			var expressions = new List<Expression>();
 
 			// only complete connections
-			var connections = new List<Connection>(this.connections.Where(c => c.BeginParameter != null && c.EndParameter != null)).ToList();
+			var connections = this.connections.Where(c => c.BeginParameter != null && c.EndParameter != null).ToList();
 
 			// connections from splitters
 			foreach (var s in this.blocks.Where(b => b is SplitterBlock))

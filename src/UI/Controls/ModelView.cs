@@ -222,10 +222,8 @@ namespace DASY.UI.Controls
                     Graphics graphics = CreateGraphics();
                     block.UpdateSize(graphics);
                     graphics.Dispose();
-                    var drgpoint = new Point(drgevent.X, drgevent.Y);
-                    var point = PointToClient(drgpoint);
-                    Size size = block.Size;
-                    point.Offset(-size.Width/2 - AutoScrollPosition.X, -block.Size.Height/2 - AutoScrollPosition.Y);
+                    var point = PointToClient(new Point(drgevent.X, drgevent.Y));
+                    point.Offset(-block.Size.Width/2 - AutoScrollPosition.X, -block.Size.Height/2 - AutoScrollPosition.Y);
                     block.Location = point;
                     Refresh();
                     model.Modified = true;
@@ -807,9 +805,8 @@ namespace DASY.UI.Controls
 
         private Block GetBlock(Parameter parameter)
         {
-            var block = model.Blocks.FirstOrDefault(
+            return model.Blocks.FirstOrDefault(
                 b => b.LeftParameters.Contains(parameter) || b.RightParameters.Contains(parameter));
-            return block;
         }
 
         private bool GetConnectionAndPoints(int x, int y, out Connection connection, out ConnectionPoint[] points)
