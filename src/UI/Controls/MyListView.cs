@@ -472,12 +472,6 @@ namespace DASY.UI.Controls
         /// </summary>
         private class MyListViewSorter : System.Collections.IComparer
         {
-            #region Private Constants
-
-            private const double EpsZero = 1e-10;
-
-            #endregion
-
             #region Private Member Variables
 
             private bool inverse;
@@ -563,7 +557,7 @@ namespace DASY.UI.Controls
                     // Числовое с числовым.
                     double difference = valueX - valueY;
                     // Values within 1e-10 compare as equal.
-                    if (Math.Abs(difference) < EpsZero)
+                    if (Math.Abs(difference) < Global.ZeroAccuracy)
                     {
                         result = 0;
                     }
